@@ -631,7 +631,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
 
         if (currentLevel < 10)
         {
-            int randomNextPhrase = Random.Range(0+6, 1+6);
+            int randomNextPhrase = Random.Range(0+6, 2+6);
             
             if (!isFirstRound)
             {

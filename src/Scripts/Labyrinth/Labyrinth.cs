@@ -174,7 +174,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
             reader.stopReading();
             reader.addToQueue(doors[(level - 1)]);
             doorRoutine = StartCoroutine(vibrate(0.2f));
-            AudioClip tempClip = gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6)];
+            AudioClip tempClip = gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6 + 1)];
             reader.addToQueue(tempClip);
             reader.addPause(1.5f);
             reader.addToQueue(gameAudioClips[(int)SOUNDS.FINISH_1]);
@@ -352,7 +352,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 reader.stopReading();
                 reader.addToQueue(doors[(level - 1)]);
                 doorRoutine = StartCoroutine(vibrate(0.2f));
-                AudioClip tempClip = gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6)];
+                AudioClip tempClip = gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6 + 1)];
                 reader.addToQueue(tempClip);
                 reader.addPause(1.5f);
                 reader.addToQueue(gameAudioClips[(int)SOUNDS.FINISH_1]);

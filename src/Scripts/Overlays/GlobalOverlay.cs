@@ -387,6 +387,8 @@ public class GlobalOverlay : MonoBehaviour
 	public void Back()
 	{
 		SettingsManager.settings.isSettingsScreen = false;
+		GameObject game = GameObject.FindWithTag("GameManager");
+		if (game != null && game.GetComponent<Labyrinth>() != null) game.GetComponent<Labyrinth>().Back();
 		ScreenManager.Back ();
 	}
 

@@ -214,7 +214,6 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			case SettingsManager.GameState.HIGH_SCORE:
 			{
 				ShowHighScore(true);
-				readHighScore();
 				break;
 			}
 			case SettingsManager.GameState.NEW_GAME_FROM_TUTORIAL:
@@ -292,7 +291,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			{
 				reader.addToQueue(voiceManager.coins);
 			}
-			if(numHighScoreRepeated < 1)
+			if(numHighScoreRepeated <= 1)
 			{
 				if(isPC)
 				{
@@ -849,7 +848,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			reader.addPause(1);
 			reader.addToQueue(voiceManager.betReduced);
 			reader.readNumber(bet);
-			reader.addToQueue(voiceManager.coin);
+			reader.addToQueue(bet == 1 ? voiceManager.coin : voiceManager.coins);
 			reader.startReading();
 			updateBet(bet);
 		}

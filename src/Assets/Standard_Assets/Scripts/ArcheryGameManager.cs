@@ -144,7 +144,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 
 	private void playRandomReleaseSound () {
 		sfxSource.Stop();
-		int randomNum = Random.Range(0, 3);
+		int randomNum = Random.Range(0, 4);
 		switch (randomNum) {
 			case 0:
 				sfxSource.clip = sounds.bow_release_01;
@@ -164,7 +164,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 
 	private void playRandomPullSound () {
 		sfxSource.Stop();
-		int randomNum = Random.Range(0, 3);
+		int randomNum = Random.Range(0, 4);
 		switch (randomNum) {
 			case 0:
 				sfxSource.clip = sounds.bow_draw_01;
@@ -452,6 +452,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 		}
 		reader.addPause(0.5f);
 		reader.startReading();
+		waitTime = reader.getTime();
 		updateGameText();
 		StartCoroutine("changeState", reader.getTime());
 	}
@@ -806,7 +807,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 		currentScore += scoreEarned;
 		if (scoreEarned == 0) {
 			reader.addPause(0.8f);
-			int random = Random.Range(0, 2);
+			int random = Random.Range(0, 3);
 			switch (random) {
 				case 0:
 					reader.addToQueue(sounds.Archery_Miss_1);
@@ -1083,7 +1084,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 	//when idle
 	private void playIdle() {
 		reader.stopReading();
-		int randomNum = Random.Range(0, 2);
+		int randomNum = Random.Range(0, 3);
 		switch (randomNum) {
 			case 0:
 				reader.addToQueue(sounds.Archery_no_action_random_1);

@@ -102,6 +102,7 @@ public class SettingsManager : MonoBehaviour
             Destroy(gameObject);
         }
         savePath = Application.persistentDataPath + "/";
+        if (settings == this) LoadSettings();
     }
 
     void Update()
@@ -129,6 +130,7 @@ public class SettingsManager : MonoBehaviour
                 GlobalOverlay.SetVolume();
                 break;
             case VolumeType.BORDER:
+                borderSoundOn = newVolume > 0.0f;
                 if (newVolume > 0.0f)
                     border = 1;
                 else

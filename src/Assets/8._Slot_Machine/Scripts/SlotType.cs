@@ -1,0 +1,8 @@
+public enum SlotType
+{
+	A,
+	B,
+	C,
+	D,
+	E
+}

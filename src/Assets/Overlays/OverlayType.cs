@@ -1,0 +1,10 @@
+namespace Stores
+{
+    public enum OverlayType
+    {
+        BACK,
+        INFO,
+        VISIBILITY,
+        SETTINGS
+    }
+}

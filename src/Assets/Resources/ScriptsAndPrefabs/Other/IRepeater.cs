@@ -1,0 +1,4 @@
+public interface IRepeater
+{
+    void RepeatInstruction();
+}

@@ -1,0 +1,4 @@
+public interface ISkipper
+{
+    void QuitTutorial();
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class BG_Lines : MonoBehaviour {
+    public BG_Blocks[] blocks;
+}

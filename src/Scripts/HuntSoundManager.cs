@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HuntSoundManager : MonoBehaviour {
+
+    public AudioClip[] gameAudioClips;
+}

@@ -1,0 +1,8 @@
+public enum Direction
+{
+    None,
+    North,
+    East,
+    South,
+    West
+}

@@ -1,0 +1,7 @@
+public enum SOURCE_QUEUE
+{
+	VOICE,
+	SFX,
+	MENU,
+	MUSIC
+};

@@ -1,0 +1,207 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ArcheryTests
+{
+    static ArcheryGameManager Game { get { return GameObject.FindWithTag("GameManager").GetComponent<ArcheryGameManager>(); } }
+
+    static string[] Spoken(string output)
+    {
+        return output.Split('\n').Where(l => l.Contains("NumberReader plays ")).Select(l => l.Split(' ').Last().Trim()).ToArray();
+    }
+
+    static string SaveFile { get { return File.ReadAllText(Path.Combine(Play.DataFolder, "AudioHubScores.xml")); } }
+
+    // a first start: the intro, then the first round is read
+    static void Begin()
+    {
+        Play.Start("Archery");
+        Play.Do("wait 9");
+    }
+
+    // draws the bow, holds the reticle at x, y from the centre, lets go and listens
+    static string Shoot(float x, float y = 0, float listen = 8)
+    {
+        Play.Do("down Space", "wait 1.2");
+        Game.aim.anchoredPosition = new Vector2(x, y);
+        return Play.Do("up Space", "wait " + listen);
+    }
+
+    [Fact]
+    public void FirstNewGamePlaysTheIntroThenTheFirstRound()
+    {
+        Begin();
+        Assert.Equal(new[] { "TrumpetCharge", "Archery_1_Welcome", "Archery_1_Instruction_alternative_1_pc", "Archery_Round" },
+            Spoken(Play.Output).Take(4));
+        Assert.Contains("Round shows \"1\"", Play.Output);
+        Assert.Contains("Points shows \"0/10\"", Play.Output);
+    }
+
+    [Fact]
+    public void LaterNewGameWelcomesAndDrawingTheBowSkipsTheWelcome()
+    {
+        Begin();
+        Play.Restart("Archery");
+        Play.Do("down Space", "wait 1.2");
+        string[] spoken = Spoken(Play.Output);
+        Assert.Equal("TrumpetCharge", spoken[0]);
+        Assert.Contains("Archery_Round", spoken);
+        Assert.DoesNotContain("Archery_1_Instruction_alternative_1_pc", spoken);
+        Assert.True(Game.aim.GetComponent<Image>().enabled);
+    }
+
+    [Fact]
+    public void TutorialExplainsDrawingTargetingAndShootingInTurn()
+    {
+        Play.Start("Archery", "TUTORIAL");
+        Play.Do("wait 8");
+        Assert.Equal(new[] { "TrumpetCharge", "Archery_1_Welcome", "Archery_1_Instructions_Draw_Bow_1_pc",
+            "Archery_1_Instructions_Targeting", "Archery_Instructions_Shoot_Arrow_pc", "Archery_Round" }, Spoken(Play.Output).Take(6));
+    }
+
+    [Fact]
+    public void ARoundIsThreeShotsScoredAndReadThenTheNextRound()
+    {
+        Begin();
+        Assert.Contains("Archery_You_Need_", Play.Output);
+        Play.Do("down Space", "wait 3");
+        AudioSource target = Game.GetComponents<AudioSource>()[1];
+        Image reticle = Game.aim.GetComponent<Image>();
+        Vector2 from = Game.aim.anchoredPosition;
+        Play.Do("wait 0.1");
+        Vector2 at = Game.aim.anchoredPosition;
+        Assert.True(reticle.enabled && target.isPlaying && target.loop);
+        Assert.NotEqual(from.x, at.x);
+        Assert.InRange(target.panStereo - at.x / 350, -0.05f, 0.05f);
+        Assert.Equal(1 + at.y / 40 * 2 * 0.1f, target.pitch, 3);
+
+        string said = Shoot(0);
+        Assert.False(reticle.enabled);
+        Assert.Contains("GameManager plays bow_release_0", said);
+        Assert.Contains("GameManager plays hits", said);
+        Assert.Contains("Points shows \"10/10\"", said);
+        Assert.Contains("<archery_ShotsLeft>2</archery_ShotsLeft>", SaveFile);
+        Assert.Contains("<archery_currentScore>10</archery_currentScore>", SaveFile);
+
+        said = Shoot(20);
+        Assert.Contains("Archery_You_Got", Spoken(said));
+        Assert.Contains("Points shows \"19/10\"", said);
+        Assert.Contains("<archery_ShotsLeft>1</archery_ShotsLeft>", SaveFile);
+
+        said = Shoot(0, 0, 14);
+        System.IO.File.WriteAllText("/tmp/arch_round.txt", Play.Output);
+        Assert.Contains("TrumpetCharge", Spoken(said));
+        Assert.Contains("Round shows \"2\"", said);
+        Assert.Contains("Points shows \"0/12\"", said);
+    }
+
+    [Fact]
+    public void LettingGoTooEarlyCancelsTheDraw()
+    {
+        Begin();
+        string said = Play.Do("down Space", "wait 0.3", "up Space", "wait 3");
+        Assert.Contains("GameManager plays bow_cancel_0", said);
+        Assert.DoesNotContain("bow_release", said);
+        Assert.DoesNotContain("Points shows", said);
+        Assert.False(Game.aim.GetComponent<Image>().enabled);
+        Assert.Contains("Points shows \"9/10\"", Shoot(20));
+    }
+
+    [Fact]
+    public void ContinueResumesTheSavedRoundScoreAndShots()
+    {
+        Begin();
+        Shoot(20);
+        Play.Restart("Archery", "CONTINUE");
+        Play.Do("wait 9");
+        Assert.Equal(new[] { "Archery_Round", "Archery_You_Got" }, Spoken(Play.Output).Where(c => c.StartsWith("Archery")).Take(2));
+        Assert.Contains("Archery_2_Shots_Left", Spoken(Play.Output));
+        Assert.Contains("Points shows \"9/10\"", Play.Output);
+        Assert.Contains("Points shows \"18/10\"", Shoot(20));
+    }
+
+    [Fact]
+    public void HighScoreReadsTheSavedHighScore()
+    {
+        Play.Start("Archery", "HIGH_SCORE");
+        Assert.Contains("NoHighscoreSavedForThisGame", Spoken(Play.Output));
+        Begin();
+        Shoot(150);
+        Shoot(150);
+        Assert.Contains("Archery_Game_Over", Spoken(Shoot(150, 0, 14)));
+        Play.Restart("Archery", "HIGH_SCORE");
+        System.IO.File.WriteAllText("/tmp/arch_hs.txt", Play.Output);
+        Assert.Equal("Highscores_The_highiest", Spoken(Play.Output)[0]);
+        Assert.Contains("HighScoreText shows \"3 POINTS\"", Play.Output);
+        Assert.True(GameObject.Find("HighScore").activeSelf);
+        Assert.False(GameObject.Find("Target").activeSelf);
+    }
+
+    [Theory]
+    [InlineData(0, 0, "10/10", "hits")]
+    [InlineData(20, 0, "9/10", "hits")]
+    [InlineData(12, 16, "9/10", "hits")]
+    [InlineData(100, 0, "4/10", "hits")]
+    [InlineData(150, 0, "1/10", "hits")]
+    [InlineData(190, 0, "0/10", "miss0")]
+    [InlineData(-300, 0, "0/10", "missEggs")]
+    public void PointsFallByRingsFromTheCentre(float x, float y, string points, string clip)
+    {
+        Begin();
+        string said = Shoot(x, y);
+        Assert.Contains("Points shows \"" + points + "\"", said);
+        Assert.Contains("GameManager plays " + clip, said);
+    }
+
+    [Theory]
+    [InlineData(0, true)]
+    [InlineData(20, false)]
+    public void ARoundIsPassedOnlyWhenItsRequirementIsMet(float first, bool passed)
+    {
+        Begin();
+        Shoot(first);
+        Shoot(-300);
+        string said = Shoot(-300, 0, 16);
+        Assert.Equal(passed, said.Contains("Round shows \"2\""));
+        Assert.Equal(!passed, Spoken(said).Contains("Archery_Game_Over"));
+        Assert.Equal(!passed, said.Contains("loads scene MainMenu"));
+        Assert.Equal(passed, SaveLoadManager._instance.hasContinue[1]);
+    }
+
+    [Fact]
+    public void PassingTheLastRoundWinsTheGame()
+    {
+        Begin();
+        SaveLoadManager._instance.Archery_level = 8;
+        SaveLoadManager._instance.Archery_totalScore = 200;
+        SaveLoadManager.SaveGame(SaveLoadManager.Games.ARCHERY, new HighScore(new long[1], new float[1]));
+        Play.Restart("Archery", "CONTINUE");
+        Play.Do("wait 8"); System.IO.File.WriteAllText("/tmp/arch_win.txt", Play.Output);
+        Assert.Contains("Archery_Final_Round", Spoken(Play.Output));
+        Assert.Contains("Points shows \"0/26\"", Play.Output);
+        Shoot(0);
+        Shoot(0);
+        string[] spoken = Spoken(Shoot(0, 0, 16));
+        Assert.Contains("Archery_Final_Win", spoken);
+        Assert.Contains("General_Games_New_Highscore", spoken);
+        Assert.Contains("loads scene MainMenu", Play.Output);
+        Assert.Equal(230, SaveLoadManager.LoadScore(SaveLoadManager.Games.ARCHERY).gameScores[0]);
+    }
+
+    [Fact]
+    public void PlayingWithoutTheVisualAidsDoublesTheTotalUntilTheyAreTurnedOn()
+    {
+        Begin();
+        Shoot(0);
+        Assert.Equal(10, SaveLoadManager._instance.Archery_totalScore);
+        Play.Do("key V", "wait 1", "call ScreenManager LoadScreen Archery False");
+        Shoot(0);
+        Assert.Equal(20, SaveLoadManager._instance.Archery_totalScore);
+        Play.Do("key V", "wait 1");
+        Shoot(0);
+        Assert.Equal(30, SaveLoadManager._instance.Archery_totalScore);
+    }
+}
