@@ -22,7 +22,6 @@ public static class HuntScene
         game.target.gameObject.AddComponent<AudioSource>();
         game.target.hunt = game;
         game.target.speeds = new float[] { 1f, 0.8f, 1.2f, 1.4f, 1.6f, 1.4f, 1.8f, 2f, 1.6f, 2f };
-        game.target.radius = 1f;
         Scenes.FillClips(game.target, ("animalSounds", 10), ("killSounds", 10));
 
         game.m_ShotsLeft = new SmoothColourChange[3];

@@ -44,8 +44,12 @@ public class TargetController : MonoBehaviour {
             way.Normalize();
             transform.position = position + way * step;
         }
+        Locate();
+    }
 
-        // where the animal is from the pointer: left/right as pan, up/down as pitch
+    // where the animal is from the pointer: left/right as pan, up/down as pitch
+    private void Locate()
+    {
         Vector2 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         Vector2 offset = (Vector2)transform.position - pointer;
         currPan = Mathf.Clamp(offset.x / HalfWidth(), -1f, 1f);
@@ -87,6 +91,7 @@ public class TargetController : MonoBehaviour {
         mouseHover = false;
         processing = true;
         hunt.locationBeepChange(0);
+        Locate();
         source.clip = animalSounds[level];
         source.loop = true;
         source.Play();

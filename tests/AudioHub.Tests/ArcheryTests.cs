@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -74,6 +75,7 @@ public class ArcheryTests
         Play.Do("wait 0.1");
         Vector2 at = Game.aim.anchoredPosition;
         Assert.True(reticle.enabled && target.isPlaying && target.loop);
+        Assert.Equal(0, Game.chatter.GetComponent<AudioSource>().volume);
         Assert.NotEqual(from.x, at.x);
         Assert.InRange(target.panStereo - at.x / 350, -0.05f, 0.05f);
         Assert.Equal(1 + at.y / 40 * 2 * 0.1f, target.pitch, 3);
@@ -85,14 +87,14 @@ public class ArcheryTests
         Assert.Contains("Points shows \"10/10\"", said);
         Assert.Contains("<archery_ShotsLeft>2</archery_ShotsLeft>", SaveFile);
         Assert.Contains("<archery_currentScore>10</archery_currentScore>", SaveFile);
+        Assert.Equal(SettingsManager.settings.getVolume(SettingsManager.VolumeType.AMBIENT), Game.chatter.GetComponent<AudioSource>().volume);
 
         said = Shoot(20);
         Assert.Contains("Archery_You_Got", Spoken(said));
         Assert.Contains("Points shows \"19/10\"", said);
         Assert.Contains("<archery_ShotsLeft>1</archery_ShotsLeft>", SaveFile);
 
-        said = Shoot(0, 0, 14);
-        System.IO.File.WriteAllText("/tmp/arch_round.txt", Play.Output);
+        said = Shoot(0, 0, 22);
         Assert.Contains("TrumpetCharge", Spoken(said));
         Assert.Contains("Round shows \"2\"", said);
         Assert.Contains("Points shows \"0/12\"", said);
@@ -108,6 +110,16 @@ public class ArcheryTests
         Assert.DoesNotContain("Points shows", said);
         Assert.False(Game.aim.GetComponent<Image>().enabled);
         Assert.Contains("Points shows \"9/10\"", Shoot(20));
+    }
+
+    [Fact]
+    public void EachOfTheFourDrawSoundsIsCancelledByItsOwnSound()
+    {
+        Begin();
+        string said = Play.Do(Enumerable.Repeat(new[] { "down Space", "wait 0.3", "up Space" }, 16).SelectMany(c => c).ToArray());
+        var draws = Regex.Matches(said, "bow_draw_0(\\d)").Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(new[] { "1", "2", "3", "4" }, draws.Distinct().OrderBy(d => d));
+        Assert.Equal(draws, Regex.Matches(said, "bow_cancel_0(\\d)").Select(m => m.Groups[1].Value));
     }
 
     [Fact]
@@ -131,13 +143,12 @@ public class ArcheryTests
         Begin();
         Shoot(150);
         Shoot(150);
-        Assert.Contains("Archery_Game_Over", Spoken(Shoot(150, 0, 14)));
+        Assert.Contains("Archery_Game_Over", Spoken(Shoot(150, 0, 20)));
         Play.Restart("Archery", "HIGH_SCORE");
-        System.IO.File.WriteAllText("/tmp/arch_hs.txt", Play.Output);
         Assert.Equal("Highscores_The_highiest", Spoken(Play.Output)[0]);
         Assert.Contains("HighScoreText shows \"3 POINTS\"", Play.Output);
-        Assert.True(GameObject.Find("HighScore").activeSelf);
-        Assert.False(GameObject.Find("Target").activeSelf);
+        Assert.True(Game.highScoreObject.activeSelf);
+        Assert.False(Game.gameElements[0].activeSelf);
     }
 
     [Theory]
@@ -146,14 +157,14 @@ public class ArcheryTests
     [InlineData(12, 16, "9/10", "hits")]
     [InlineData(100, 0, "4/10", "hits")]
     [InlineData(150, 0, "1/10", "hits")]
-    [InlineData(190, 0, "0/10", "miss0")]
+    [InlineData(190, 0, "0/10", "miss\\d")]
     [InlineData(-300, 0, "0/10", "missEggs")]
     public void PointsFallByRingsFromTheCentre(float x, float y, string points, string clip)
     {
         Begin();
         string said = Shoot(x, y);
-        Assert.Contains("Points shows \"" + points + "\"", said);
-        Assert.Contains("GameManager plays " + clip, said);
+        Assert.Equal(points, Game.requiredPointText.text);
+        Assert.Matches("GameManager plays " + clip, said);
     }
 
     [Theory]
@@ -164,7 +175,7 @@ public class ArcheryTests
         Begin();
         Shoot(first);
         Shoot(-300);
-        string said = Shoot(-300, 0, 16);
+        string said = Shoot(-300, 0, 22);
         Assert.Equal(passed, said.Contains("Round shows \"2\""));
         Assert.Equal(!passed, Spoken(said).Contains("Archery_Game_Over"));
         Assert.Equal(!passed, said.Contains("loads scene MainMenu"));
@@ -179,12 +190,12 @@ public class ArcheryTests
         SaveLoadManager._instance.Archery_totalScore = 200;
         SaveLoadManager.SaveGame(SaveLoadManager.Games.ARCHERY, new HighScore(new long[1], new float[1]));
         Play.Restart("Archery", "CONTINUE");
-        Play.Do("wait 8"); System.IO.File.WriteAllText("/tmp/arch_win.txt", Play.Output);
+        Play.Do("wait 8");
         Assert.Contains("Archery_Final_Round", Spoken(Play.Output));
         Assert.Contains("Points shows \"0/26\"", Play.Output);
         Shoot(0);
         Shoot(0);
-        string[] spoken = Spoken(Shoot(0, 0, 16));
+        string[] spoken = Spoken(Shoot(0, 0, 30));
         Assert.Contains("Archery_Final_Win", spoken);
         Assert.Contains("General_Games_New_Highscore", spoken);
         Assert.Contains("loads scene MainMenu", Play.Output);

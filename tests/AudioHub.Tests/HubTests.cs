@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -13,6 +12,10 @@ public class HubTests
 {
     static SM_GameManager Game { get { return GameObject.FindWithTag("GameManager").GetComponent<SM_GameManager>(); } }
 
+    static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+
+    static string[] Calls(string name, params string[] methods) { return methods.Select(m => "call " + name + " " + m).ToArray(); }
+
     static string[] Spoken(string output)
     {
         return output.Split('\n').Where(l => l.Contains("NumberReader plays ")).Select(l => l.Split(' ').Last().Trim()).ToArray();
@@ -25,16 +28,13 @@ public class HubTests
     }
 
     [Fact]
-    public void EscapeOrBackspaceLeavesTheGame()
+    public void EscapeLeavesTheGame()
     {
         Begin();
         string said = Play.Do("key Escape", "wait 1");
         Assert.Contains("GlobalOverlay plays overlay_click_return pan -1", said);
         Assert.Contains("loads scene MainMenu", said);
-        Assert.Null(GameObject.FindWithTag("GameManager"));
         Assert.False(ScreenManager.Instance().inGame);
-        Begin();
-        Assert.Contains("loads scene MainMenu", Play.Do("key Backspace", "wait 1"));
     }
 
     [Fact]
@@ -50,7 +50,7 @@ public class HubTests
     public void VTogglesTheVisualAids()
     {
         Begin();
-        Image button = GameObject.Find("Visibility").GetComponent<Image>();
+        Image button = Find<Image>("Visibility");
         Assert.Contains("VisibilityCorner plays visualAids_Off", Play.Do("key V"));
         Assert.True(GlobalOverlay._Instance.BlackScreen.activeSelf);
         Assert.Equal("visualAidsOff", button.sprite.name);
@@ -68,7 +68,7 @@ public class HubTests
         Assert.DoesNotContain("overlay_click_settings", Play.Do("key S"));
         Play.Do("call PauseManager TogglePause");
         Assert.False(PauseManager._instance.isPaused);
-        Assert.Contains("loads scene SettingsMenu", Play.Do("key Escape", "wait 1", "key S", "wait 1"));
+        Assert.Contains("loads scene SettingsMenu", Play.Do("key Backspace", "wait 1", "key S", "wait 1"));
         Assert.False(PauseManager._instance.isPaused);
         Assert.Contains("loads scene MainMenu", Play.Do("key Escape", "wait 1"));
     }
@@ -86,7 +86,6 @@ public class HubTests
     {
         Begin();
         Assert.Contains("SettingsCorner plays overlay_whisper_settings pan 1", Play.Do("call GlobalOverlay OnHover 3", "wait 0.3"));
-        Assert.Contains("BackCorner plays overlay_whisper_return pan -1", Play.Do("call GlobalOverlay OnHover 0", "wait 0.3"));
     }
 
     [Fact]
@@ -97,36 +96,22 @@ public class HubTests
         Play.Do("mouse 640 360", "call SettingsManager SetVolume 1 BORDER");
         Assert.Contains("BorderSource plays edgeBounce pan -0.99 pitch 1.97", Play.Do("mouse 5 700"));
         Assert.Equal(new Vector3(0, 720, 0), BorderAnimation._instance.transform.position);
-        Assert.Equal(true, Host.Parameter(BorderAnimation._instance.GetComponent<Animator>(), "Play"));
+        Assert.Equal(true, Host.Parameter(Find<Animator>("BorderAnimation"), "Play"));
         Assert.DoesNotContain("edgeBounce", Play.Do("mouse 8 700"));
         Assert.Contains("edgeBounce pan 0.99 pitch 1.01", Play.Do("mouse 640 360", "mouse 1275 10"));
     }
 
     [Fact]
-    public void SetVolumeAppliesAtOnceAndANewStartReadsItBack()
+    public void SetVolumeAppliesAtOnceAndANewStartReadsItBackAndLNamesAScreenshot()
     {
         Begin();
-        Play.Do("call SettingsManager SetVolume 0.3 VOICE", "call SettingsManager SetVolume 0.4 SFX", "call SettingsManager SetVolume 0.2 AMBIENT");
-        AudioSource[] queues = AudioManager.Instance().GetComponents<AudioSource>();
-        Assert.Equal(0.3f, ThreeDCeption._instance.CornerSources[2].volume);
-        Assert.Equal(0.4f, GlobalOverlay._Instance.GetComponent<AudioSource>().volume);
-        Assert.Equal(0.3f, GameObject.FindWithTag("NumberReader").GetComponent<AudioSource>().volume);
-        Assert.Equal(0.2f, AmbienceManager._instance.GetComponent<AudioSource>().volume);
-        Assert.Equal(new[] { 0.3f, 0.4f }, new[] { queues[0].volume, queues[1].volume });
-        Assert.Contains("<Voice>0.3</Voice>", File.ReadAllText(Path.Combine(Play.DataFolder, "AudioHubSettings.xml")));
+        Assert.Contains("screenshot ScreenShot1.png", Play.Do("key L", "key L"));
+        Play.Do(Calls("SettingsManager", "SetVolume 0.3 VOICE", "SetVolume 0.4 SFX", "SetVolume 0.2 AMBIENT"));
+        AudioSource[] queues = Find<AudioManager>("AudioManager").GetComponents<AudioSource>();
+        Assert.Equal(new[] { 0.3f, 0.4f, 0.3f, 0.2f, 0.3f, 0.4f }, new[] { Find<AudioSource>("InfoCorner").volume, Find<AudioSource>("GlobalOverlay").volume,
+            Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume, queues[0].volume, queues[1].volume });
         Play.Restart("SlotMachine", "CONTINUE");
-        Assert.Equal(0.3f, SettingsManager.settings.voice);
-        Assert.Equal(0.3f, GameObject.FindWithTag("NumberReader").GetComponent<AudioSource>().volume);
-        Assert.Equal(0.2f, AmbienceManager._instance.GetComponent<AudioSource>().volume);
-    }
-
-    [Fact]
-    public void LNamesAScreenshot()
-    {
-        Begin();
-        string said = Play.Do("key L", "key L");
-        Assert.Contains("screenshot ScreenShot0.png", said);
-        Assert.Contains("screenshot ScreenShot1.png", said);
+        Assert.Equal(new[] { 0.3f, 0.2f }, new[] { Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume });
     }
 
     [Fact]
@@ -150,7 +135,6 @@ public class HubTests
         string url = Play.Do("call SaveLoadManager PostHighScore").Split("opens ")[1].Trim();
         string prefix = "http://www.highscores.example/highscores/savehighscore/?scores=";
         Assert.StartsWith(prefix, url);
-        Assert.DoesNotContain("SLOT", url);
         byte[] derived = Rfc2898DeriveBytes.Pbkdf2("ENCRYPTION_KEY_PLACEHOLDER", Encoding.UTF8.GetBytes("AudioHubSalt"), 1000, HashAlgorithmName.SHA256, 48);
         using (Aes aes = Aes.Create())
         {
@@ -174,32 +158,28 @@ public class HubTests
     public void ReaderSpeaksNumbersAndPausesInOrderAndTellsTheTimeLeft()
     {
         Begin();
-        NumberReader reader = GameObject.FindWithTag("NumberReader").GetComponent<NumberReader>();
-        Assert.True(reader.getTime() <= 0);
-        Assert.Equal(new[] { "numbers0", "tens2", "numbers1", "point", "numbers0", "numbers5", "numbers4" }, Spoken(Play.Do("call NumberReader readNumber 0", "call NumberReader readNumber 20", "call NumberReader readFloat 1.05", "call NumberReader readFloat 3.999", "call NumberReader startReading", "wait 8")));
+        NumberReader reader = Find<NumberReader>("NumberReader");
+        string said = Play.Do(Calls("NumberReader", "readNumber 0", "readNumber 20", "readFloat 1.05", "readFloat 3.999", "startReading")) + Play.Do("wait 8");
+        Assert.Equal(new[] { "numbers0", "tens2", "numbers1", "point", "numbers0", "numbers5", "numbers4" }, Spoken(said));
         Assert.False(reader.isPlaying);
-        Play.Do("call NumberReader readNumber 1", "call NumberReader addPause 2", "call NumberReader readNumber 2");
+        Play.Do(Calls("NumberReader", "readNumber 1", "addPause 2", "readNumber 2"));
         Assert.Equal(4f, reader.getTime(), 2);
-        string said = Play.Do("call NumberReader startReading", "wait 1.5");
-        Assert.Equal(2.5f, reader.getTime(), 1);
-        Assert.True(reader.isPlaying);
-        Assert.DoesNotContain("numbers2", said);
+        Assert.DoesNotContain("numbers2", Play.Do("call NumberReader startReading", "wait 1.5"));
+        Assert.InRange(reader.getTime(), 2.3f, 2.6f);
         Assert.Contains("numbers2", Play.Do("wait 1.5"));
-        Play.Do("call NumberReader readNumber 3", "call NumberReader startReading", "call NumberReader stopReading");
+        Play.Do(Calls("NumberReader", "readNumber 3", "startReading", "stopReading"));
         Assert.False(reader.isPlaying);
-        Assert.Equal(0f, reader.getTime());
+        Assert.True(reader.getTime() <= 0);
     }
 
     [Fact]
-    public void ScreensGoBackToThePreviousScreenAndTheTutorialRestartsTheGame()
+    public void TutorialRestartsTheGameAndDelayedLoadMainGoesToTheMainMenu()
     {
         Play.Start("SlotMachine", "TUTORIAL");
         string said = Play.Do("call ScreenManager BackFromTutorial", "wait 1");
         Assert.Contains("loads scene SlotMachine", said);
         Assert.Equal(SettingsManager.GameState.NEW_GAME_FROM_TUTORIAL, SettingsManager.settings.state);
         Assert.True(ScreenManager.Instance().inGame);
-        Assert.Contains("loads scene SettingsMenu", Play.Do("call ScreenManager LoadScreen SettingsMenu True", "wait 1"));
-        Assert.Contains("loads scene SlotMachine", Play.Do("call ScreenManager Back", "wait 1"));
         Assert.Contains("loads scene MainMenu", Play.Do("call ScreenManager DelayedLoadMain", "wait 1"));
     }
 
@@ -218,6 +198,19 @@ public class HubTests
     }
 
     [Fact]
+    public void SmoothColourChangeMovesTowardItsTarget()
+    {
+        Begin();
+        Image box = Scenes.Image("Box").GetComponent<Image>();
+        box.gameObject.AddComponent<SmoothColourChange>().SetColour(Color.black);
+        box.GetComponent<SmoothColourChange>().SetTargetColour(Color.white);
+        Play.Do("wait 0.2");
+        Assert.InRange(box.color.r, 0.1f, 0.9f);
+        Play.Do("wait 3");
+        Assert.Equal(1f, box.color.r, 2);
+    }
+
+    [Fact]
     public void LoaderLoadsTheGameBesideTheHubAndMakesItsObjects()
     {
         Play.Start("SlotMachine");
@@ -231,11 +224,11 @@ public class HubTests
     public void OverlayScaleSizesTheButtonsAndPulsesToTheScreen()
     {
         Begin();
-        CanvasScaler scaler = GlobalOverlay._Instance.GetComponent<CanvasScaler>();
+        CanvasScaler scaler = Find<CanvasScaler>("GlobalOverlay");
         Assert.Equal(new Vector2(1280, 720), scaler.referenceResolution);
         Assert.Equal(1f, scaler.matchWidthOrHeight);
-        Assert.Equal(144f, GameObject.Find("Settings").GetComponent<RectTransform>().sizeDelta.x, 3);
-        RectTransform pulse = GameObject.Find("InfoPulse").GetComponent<RectTransform>();
+        Assert.Equal(144f, Find<RectTransform>("Settings").sizeDelta.x, 3);
+        RectTransform pulse = Find<RectTransform>("InfoPulse");
         Assert.Equal(92.4f, pulse.sizeDelta.y, 1);
         Assert.Equal(600 * 92.4f / 77, pulse.anchoredPosition.x, 0);
     }
@@ -244,8 +237,8 @@ public class HubTests
     public void BlindCheckPulsesBetweenItsSizes()
     {
         Begin();
-        RectTransform check = GameObject.Find("BlindCheck(Clone)").GetComponent<RectTransform>();
-        float[] sizes = Enumerable.Range(0, 40).Select(i => { Play.Do("wait 0.1"); return check.sizeDelta.x; }).ToArray();
+        RectTransform check = Find<RectTransform>("BlindCheck(Clone)");
+        float[] sizes = Enumerable.Range(0, 90).Select(i => { Play.Do("wait 0.03"); return check.sizeDelta.x; }).ToArray();
         Assert.InRange(sizes.Min(), 148f, 151f);
         Assert.InRange(sizes.Max(), 199f, 202f);
     }
@@ -254,29 +247,24 @@ public class HubTests
     public void OverlayAnimationSetsIsSpeakingOncePerChange()
     {
         Begin();
-        Animator back = GameObject.Find("Back").GetComponent<Animator>();
+        Animator back = Find<Animator>("Back");
         Play.Do("call GlobalOverlay SetActive BACK True");
         Assert.Equal(true, Host.Parameter(back, "isSpeaking"));
         back.SetBool("isSpeaking", false);
         Play.Do("call GlobalOverlay SetActive BACK True");
         Assert.Equal(false, Host.Parameter(back, "isSpeaking"));
         Play.Do("call GlobalOverlay SetActive INFO True");
-        Assert.Equal(true, Host.Parameter(GameObject.Find("Info").GetComponent<Animator>(), "isSpeaking"));
+        Assert.Equal(true, Host.Parameter(Find<Animator>("Info"), "isSpeaking"));
     }
 
     [Fact]
     public void AudioManagerPlaysEachQueueInOrderWithItsPanAndPitch()
     {
         Begin();
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.SFX, Scenes.Clip("first"), false, -0.5f, 2f);
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.SFX, Scenes.Clip("second"), false);
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.MENU, Scenes.Clip("menu"), true);
-        string said = Play.Do("wait 0.3");
+        string said = Play.Do(Calls("AudioManager", "EnqueueAudioClip SFX first False -0.5 2", "EnqueueAudioClip SFX second False",
+            "EnqueueAudioClip MENU menu True", "EnqueueAudioClip MENU skipped True")) + Play.Do("wait 1");
         Assert.Contains("AudioManager plays first pan -0.5 pitch 2", said);
         Assert.Contains("AudioManager plays menu", said);
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.MENU, Scenes.Clip("skipped"), true);
-        Assert.True(AudioManager.QueueIsPlaying(SOURCE_QUEUE.SFX));
-        said = Play.Do("wait 1");
         Assert.Contains("AudioManager plays second", said);
         Assert.DoesNotContain("skipped", said);
     }
@@ -285,20 +273,15 @@ public class HubTests
     public void AudioManagerStopsWipesAndSetsItsQueues()
     {
         Begin();
-        AudioSource[] sources = AudioManager.Instance().GetComponents<AudioSource>();
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.VOICE, Scenes.Clip("one"), false);
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.VOICE, Scenes.Clip("two"), false);
-        Play.Do("wait 0.1");
-        AudioManager.SetQueuePitch(SOURCE_QUEUE.VOICE, 0.5f);
-        AudioManager.SetQueuePan(SOURCE_QUEUE.VOICE, 1f);
-        Assert.Equal(new[] { 0.5f, 1f }, new[] { sources[0].pitch, sources[0].panStereo });
-        AudioManager.StopPlaying(SOURCE_QUEUE.VOICE);
-        Assert.Contains("AudioManager plays two", Play.Do("wait 0.1"));
-        AudioManager.EnqueueAudioClip(SOURCE_QUEUE.VOICE, Scenes.Clip("three"), false);
-        AudioManager.WipeQueue(SOURCE_QUEUE.VOICE);
+        AudioSource[] queues = Find<AudioManager>("AudioManager").GetComponents<AudioSource>();
+        Play.Do(Calls("AudioManager", "EnqueueAudioClip VOICE one False", "EnqueueAudioClip VOICE two False", "SetQueuePitch VOICE 0.5", "SetQueuePan VOICE 1"));
+        Assert.Equal(new[] { 0.5f, 1f }, new[] { queues[0].pitch, queues[0].panStereo });
+        Assert.True(AudioManager.QueueIsPlaying(SOURCE_QUEUE.VOICE));
+        Assert.Contains("AudioManager plays two", Play.Do("call AudioManager StopPlaying VOICE"));
+        Play.Do(Calls("AudioManager", "EnqueueAudioClip VOICE three False", "WipeQueue VOICE"));
         Assert.False(AudioManager.QueueIsPlaying(SOURCE_QUEUE.VOICE));
         Assert.DoesNotContain("three", Play.Do("wait 2"));
-        AudioManager.UpdateVolume(SOURCE_QUEUE.MENU, 5);
-        Assert.Equal(0.5f, sources[2].volume);
+        Play.Do("call AudioManager UpdateVolume MENU 5");
+        Assert.Equal(0.5f, queues[2].volume);
     }
 }

@@ -43,6 +43,13 @@ public class LabyrinthTests
         return keys;
     }
 
+    // a first new game: the tutorial's walk east, then the game
+    static void StartGame(int seed = 1)
+    {
+        Play.Start("Labyrinth", "NEW_GAME", seed);
+        Play.Do("wait 5", "key RightArrow", "wait 6");
+    }
+
     static string Walk(string key)
     {
         return Play.Do("key " + key, "wait 2.5");
@@ -80,7 +87,7 @@ public class LabyrinthTests
     [Fact]
     public void TutorialWithASavedGameGoesBackToANewGame()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
+        StartGame();
         Play.Restart("Labyrinth", "TUTORIAL");
         string output = Play.Do("wait 5", "key RightArrow", "wait 6");
         InOrder(output, "FadingGuide plays guide", "NumberReader plays intro_2b_pc", "loads scene Labyrinth", "NumberReader plays good_luck");
@@ -90,7 +97,7 @@ public class LabyrinthTests
     [Fact]
     public void LaterNewGameWelcomesThenStarts()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
+        StartGame();
         Play.Restart("Labyrinth");
         Play.Do("wait 3");
         InOrder(Play.Output, "NumberReader plays welcome", "NumberReader plays doors0", "NumberReader plays good_luck");
@@ -102,8 +109,7 @@ public class LabyrinthTests
     {
         var bonks = new Dictionary<string, string> { { "UpArrow", " pitch 1.1\n" }, { "RightArrow", " pan 1\n" },
             { "DownArrow", " pitch 0.9\n" }, { "LeftArrow", " pan -1\n" } };
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
-        Play.Do("wait 3");
+        StartGame();
         Room start = Game.currentRoom;
         foreach (var (next, key) in Sides(start).Where(side => side.room == null))
             Assert.Matches("WallSource plays wallBonk\\d" + bonks[key], Play.Do("key " + key, "wait 1"));
@@ -116,8 +122,7 @@ public class LabyrinthTests
     [Fact]
     public void PassagesAreReadNorthEastSouthWest()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
-        Play.Do("wait 3");
+        StartGame();
         Room room = new Room(new Vector2(9, 9));
         room.North = room.East = room.South = room.West = Game.currentRoom;
         Game.currentRoom = room;
@@ -131,7 +136,7 @@ public class LabyrinthTests
     [Fact]
     public void GeneratedLabyrinthsAreConnectedWithOneExit()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
+        StartGame();
         RandomGeneratorScript generator = Game.genScript;
         foreach (int steps in new[] { 9, 12, 15, 15, 15 })
         {
@@ -152,8 +157,7 @@ public class LabyrinthTests
     [Fact]
     public void ExitMusicIsLouderNearerTheExitWhichOpensTheNextLevel()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL", 3);
-        Play.Do("wait 3");
+        StartGame(3);
         Vector2 exit = Game.genScript.exit.Position;
         var heard = new List<(float distance, float volume)> { (Vector2.Distance(Game.currentRoom.Position, exit), Game.musicSource.volume) };
         foreach (string key in WayOut())
@@ -163,7 +167,8 @@ public class LabyrinthTests
         }
         foreach (var near in heard)
             Assert.All(heard.Where(far => far.distance > near.distance), far => Assert.True(near.volume > far.volume));
-        InOrder(Play.Do("wait 8"), "NumberReader plays doors1", "NumberReader plays congrats_", "NumberReader plays next_", "plays gayTwinkle");
+        Play.Do("wait 8");
+        InOrder(Play.Output, "NumberReader plays doors1", "NumberReader plays congrats_", "NumberReader plays next_", "plays gayTwinkle");
         Assert.Equal(2, Field("level"));
         Assert.Equal(13, Game.genScript.rooms.Count);
     }
@@ -171,8 +176,7 @@ public class LabyrinthTests
     [Fact]
     public void ThirdExitReadsTheTimeAndSavesTheHighScore()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
-        Play.Do("wait 3");
+        StartGame();
         float time = FinishGame();
         InOrder(Play.Output, "NumberReader plays last", "NumberReader plays doors2", "NumberReader plays finish_1", "NumberReader plays seconds",
             "NumberReader plays finish_all_2", "NumberReader plays new_record", "loads scene MainMenu");
@@ -182,15 +186,15 @@ public class LabyrinthTests
         Assert.False(SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.LABYRINTH]);
 
         Play.Restart("Labyrinth", "HIGH_SCORE");
-        InOrder(Play.Do("wait 5"), "HighScoreText shows \"" + score.gameScores[0] + " POINTS\"", "NumberReader plays highest_score",
+        Play.Do("wait 10");
+        InOrder(Play.Output, "HighScoreText shows \"" + score.gameScores[0] + " POINTS\"", "NumberReader plays highest_score",
             "NumberReader plays points", "NumberReader plays repeat_highscore_pc");
     }
 
     [Fact]
     public void HighScoreKeepsTheFastestTime()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
-        Play.Do("wait 3");
+        StartGame();
         float fastest = FinishGame();
         Play.Restart("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
         Play.Do("wait 30");
@@ -202,8 +206,7 @@ public class LabyrinthTests
     [Fact]
     public void EscapeSavesAndContinueIsBackInTheSameRoom()
     {
-        Play.Start("Labyrinth", "NEW_GAME_FROM_TUTORIAL");
-        Play.Do("wait 3");
+        StartGame();
         FinishLevel();
         Walk(Sides(Game.currentRoom).First(side => side.room != null).key);
         var rooms = Game.genScript.rooms.Select(room => (room.Position, room.OpenPassages, room.isExit)).ToList();

@@ -68,12 +68,10 @@ public class MemoryTests
         Assert.Contains("GameManager plays household_door_open_04 pan -1", opened);
         Assert.Contains("GameManager plays " + AnimalClips[(int)Boxes()[0].animalStored] + " pan -1", opened);
 
-        string end = Play.Do("click Box" + Partner(0), "wait 1.5");
-        int second = Enumerable.Range(1, 5).First(i => i != Partner(0));
-        end += OpenPair(second, Partner(second));
-        int third = Enumerable.Range(1, 5).First(i => i != Partner(0) && i != second && i != Partner(second));
-        end += OpenPair(third, Partner(third)) + Play.Do("wait 8");
+        // the pair found stays open: solving the level clicks it again in vain, the tries stay 3
+        string end = Play.Do("click Box" + Partner(0), "wait 1.5") + SolveLevel();
         Assert.Contains("NumberReader plays Memory_Finish_Level", end);
+        Assert.Contains("NumberReader plays numbers3", end);
         Assert.Contains("NumberReader plays Memory_Box_Ammount_8", end);
         Assert.Equal(8, Boxes().Length);
     }
@@ -85,9 +83,10 @@ public class MemoryTests
         Play.Do("wait 8");
         string said = "";
         for (int level = 0; level < 6; level++) said += SolveLevel();
+        said += Play.Do("wait 20");
         Assert.Contains("NumberReader plays Memory_Finish_all", said);
         Assert.Contains("NumberReader plays Memory_New_Highscore", said);
-        Assert.Contains("loads scene MainMenu", said + Play.Do("wait 20"));
+        Assert.Contains("loads scene MainMenu", said);
         // 21 pairs in 21 tries: 100 points for each of the six levels
         HighScore best = SaveLoadManager.LoadScore(SaveLoadManager.Games.MEMORY);
         Assert.Equal(600, best.gameScores[0]);

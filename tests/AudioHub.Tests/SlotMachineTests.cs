@@ -74,6 +74,7 @@ public class SlotMachineTests
         Assert.Contains("WinAudio plays winSounds", win);
         Assert.Contains("WinningsDisplay(Clone) shows \"+", win);
         Assert.True(Game.money > 100);
+        Assert.Null(GameObject.Find("WinningsDisplay(Clone)"));
     }
 
     [Fact]
@@ -90,10 +91,10 @@ public class SlotMachineTests
     public void ContinueResumesTheSavedMoney()
     {
         InGame();
-        PullUntil(false, 500);
+        PullUntil(false, 5000);
         Play.Restart("SlotMachine", "CONTINUE");
-        Assert.Equal(490, Game.money);
-        Assert.Contains("Money shows \"490\"", Play.Output);
+        Assert.Equal(4990, Game.money);
+        Assert.Contains("Money shows \"4,990\"", Play.Output);
         Assert.Contains("plays you_Now_Have", Play.Output);
     }
 
@@ -111,15 +112,15 @@ public class SlotMachineTests
     public void HighScoreReadsTheHighestMoneySaved()
     {
         Play.Start("SlotMachine", "HIGH_SCORE");
-        Assert.Contains("plays noScoreSaved", Play.Do("wait 3"));
+        Assert.Contains("plays noScoreSaved", Play.Output);
 
         InGame();
         Game.money = 2500;
-        string dbg = Play.Do("call GameManager CheckHighScore", "wait 5"); Assert.True(dbg.Contains("plays newHighScore"), Play.Output);
+        Assert.Contains("plays newHighScore", Play.Do("call GameManager CheckHighScore", "wait 5"));
         Play.Restart("SlotMachine", "HIGH_SCORE");
-        string read = Play.Do("wait 6");
-        Assert.Contains("plays highestScore", read);
-        Assert.Contains("plays repeatHighScore_pc", read);
+        Play.Do("wait 8");
+        Assert.Contains("plays highestScore", Play.Output);
+        Assert.Contains("plays repeatHighScore_pc", Play.Output);
         string again = Play.Do("key Return", "wait 6");
         Assert.Contains("plays highestScore", again);
         Assert.DoesNotContain("repeatHighScore", again);
@@ -143,6 +144,7 @@ public class SlotMachineTests
             Assert.Equal(row.multiplier, rate.getMultiplier());
             Assert.Equal(row.multiplier > 0, rate.getWinStatus());
             Assert.Equal(row.win, rate.getWin());
+            Assert.Equal(row.win > 0 ? row.win - 1 : 0, rate.getWinSound());
         }
     }
 

@@ -31,9 +31,6 @@ public class InfoManager : MonoBehaviour
     public static void ReadInfo()
     {
         int screen = System.Array.IndexOf(_instance.screens, ScreenManager.Instance().currentScreen);
-        if (screen < 0)
-            return;
-
         _instance.source.clip = _instance.infoClips[screen];
         _instance.source.volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.VOICE);
         _instance.source.Play();
