@@ -1,24 +1,22 @@
 // Stand-in for Unity: the coroutine handle and the things a coroutine can wait for. Not the Unity engine.
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public class Coroutine : YieldInstruction
+    public class Coroutine
     {
         internal bool done;
     }
 
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
+    public class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
+        internal bool isDone;
     }
 }

@@ -29,7 +29,7 @@ public class NumberReader : MonoBehaviour
     {
         if (isPlaying && Time.time >= currentEnd - 0.001f)
         {
-            playNext();
+            playNext(currentEnd);
         }
     }
 
@@ -97,7 +97,7 @@ public class NumberReader : MonoBehaviour
         if (!isPlaying)
         {
             isPlaying = true;
-            playNext();
+            playNext(Time.time);
         }
     }
 
@@ -121,7 +121,8 @@ public class NumberReader : MonoBehaviour
         return time;
     }
 
-    void playNext()
+    //each clip is timed from the end of the one before it
+    void playNext(float start)
     {
         if (clips.Count == 0)
         {
@@ -129,7 +130,7 @@ public class NumberReader : MonoBehaviour
             return;
         }
         AudioClip clip = clips.Dequeue();
-        currentEnd = Time.time + lengths.Dequeue();
+        currentEnd = start + lengths.Dequeue();
         if (clip != null)
         {
             source.clip = clip;
