@@ -116,7 +116,7 @@ public class SlotMachineTests
 
         InGame();
         Game.money = 2500;
-        Assert.Contains("plays newHighScore", Play.Do("call GameManager CheckHighScore", "wait 5"));
+        Assert.Contains("plays newHighScore", Play.Do("key Escape", "wait 1"));
         Play.Restart("SlotMachine", "HIGH_SCORE");
         Play.Do("wait 8");
         Assert.Contains("plays highestScore", Play.Output);

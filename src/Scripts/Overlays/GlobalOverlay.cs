@@ -389,6 +389,7 @@ public class GlobalOverlay : MonoBehaviour
 		SettingsManager.settings.isSettingsScreen = false;
 		GameObject game = GameObject.FindWithTag("GameManager");
 		if (game != null && game.GetComponent<Labyrinth>() != null) game.GetComponent<Labyrinth>().Back();
+		if (game != null && game.GetComponent<SM_GameManager>() != null) game.GetComponent<SM_GameManager>().CheckHighScore();
 		ScreenManager.Back ();
 	}
 
