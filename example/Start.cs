@@ -29,30 +29,31 @@ public static class Start
     {
         string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
-        KeyCode key = KeyCode.None;
-        bool known = words.Length == 1 || words[0] == "call" || words[0] == "mouse" || words[0] == "wait"
-            || Enum.TryParse(words[1], out key) || words[0] == "click" || words[0] == "enter" || words[0] == "exit";
-        switch (known ? words[0] : "")
+        KeyCode key;
+        float x, y;
+        string arg = words.Length > 1 ? words[1] : "";
+        if (words[0] == "key" && Enum.TryParse(arg, out key)) Host.Press(key);
+        else if (words[0] == "down" && Enum.TryParse(arg, out key)) Host.Hold(key);
+        else if (words[0] == "up" && Enum.TryParse(arg, out key)) Host.Release(key);
+        else if (words[0] == "mouse" && words.Length == 3 && Number(arg, out x) && Number(words[2], out y)) Host.MoveMouse(x, y);
+        else if (words[0] == "wait" && Number(arg, out x)) Host.Wait(x);
+        else if ((words[0] == "click" || words[0] == "enter" || words[0] == "exit") && words.Length == 2)
         {
-            case "key": Host.Press(key); break;
-            case "down": Host.Hold(key); break;
-            case "up": Host.Release(key); break;
-            case "mouse" when words.Length == 3: Host.MoveMouse(Number(words[1]), Number(words[2])); break;
-            case "wait" when words.Length == 2: Host.Wait(Number(words[1])); break;
-            case "click": case "enter": case "exit":
-                if (words.Length < 2 || !Host.Pointer(words[1], words[0])) Host.Output.WriteLine("no object named " + words.ElementAtOrDefault(1));
-                break;
-            case "call" when words.Length >= 3:
-                if (!Call(words[1], words[2], words.Skip(3).ToArray())) Host.Output.WriteLine("cannot call " + words[1] + " " + words[2]);
-                break;
-            default:
-                Host.Output.WriteLine("unknown command: " + line);
-                return;
+            if (!Host.Pointer(arg, words[0])) Host.Output.WriteLine("no object named " + arg);
+        }
+        else if (words[0] == "call" && words.Length >= 3)
+        {
+            if (!Call(arg, words[2], words.Skip(3).ToArray())) Host.Output.WriteLine("cannot call " + arg + " " + words[2]);
+        }
+        else
+        {
+            Host.Output.WriteLine("unknown command: " + line);
+            return;
         }
         Host.Frame();
     }
 
-    static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+    static bool Number(string word, out float value) { return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value); }
 
     static bool Call(string name, string method, string[] args)
     {
