@@ -91,7 +91,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { Host.routines.RemoveAll(r => r.owner == this && r.Stop()); }
 
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Pending(this, methodName, Time.time + time)); }
-        public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
     }
 

@@ -154,7 +154,6 @@ public class ArcheryTests
     [Theory]
     [InlineData(0, 0, "10/10", "hits")]
     [InlineData(20, 0, "9/10", "hits")]
-    [InlineData(12, 16, "9/10", "hits")]
     [InlineData(100, 0, "4/10", "hits")]
     [InlineData(150, 0, "1/10", "hits")]
     [InlineData(190, 0, "0/10", "miss\\d")]

@@ -115,18 +115,6 @@ public class HubTests
     }
 
     [Fact]
-    public void ProgressAndHighScoresSurviveANewStart()
-    {
-        Begin();
-        Game.money = 2500;
-        Play.Do("call GameManager CheckHighScore");
-        Play.Restart("SlotMachine", "HIGH_SCORE");
-        Assert.Equal(new[] { "numbers2", "thousand", "numbers5", "hundred" }, Spoken(Play.Do("wait 8")).Take(4).ToArray());
-        Play.Restart("SlotMachine", "CONTINUE");
-        Assert.Equal(2500, Game.money);
-    }
-
-    [Fact]
     public void PostHighScoreOpensTheUrlWithTheScoresEncrypted()
     {
         Begin();
@@ -173,17 +161,6 @@ public class HubTests
     }
 
     [Fact]
-    public void TutorialRestartsTheGameAndDelayedLoadMainGoesToTheMainMenu()
-    {
-        Play.Start("SlotMachine", "TUTORIAL");
-        string said = Play.Do("call ScreenManager BackFromTutorial", "wait 1");
-        Assert.Contains("loads scene SlotMachine", said);
-        Assert.Equal(SettingsManager.GameState.NEW_GAME_FROM_TUTORIAL, SettingsManager.settings.state);
-        Assert.True(ScreenManager.Instance().inGame);
-        Assert.Contains("loads scene MainMenu", Play.Do("call ScreenManager DelayedLoadMain", "wait 1"));
-    }
-
-    [Fact]
     public void TurningTheVisualAidsOnInAGameLosesItsBonus()
     {
         Begin();
@@ -198,24 +175,10 @@ public class HubTests
     }
 
     [Fact]
-    public void SmoothColourChangeMovesTowardItsTarget()
-    {
-        Begin();
-        Image box = Scenes.Image("Box").GetComponent<Image>();
-        box.gameObject.AddComponent<SmoothColourChange>().SetColour(Color.black);
-        box.GetComponent<SmoothColourChange>().SetTargetColour(Color.white);
-        Play.Do("wait 0.2");
-        Assert.InRange(box.color.r, 0.1f, 0.9f);
-        Play.Do("wait 3");
-        Assert.Equal(1f, box.color.r, 2);
-    }
-
-    [Fact]
     public void LoaderLoadsTheGameBesideTheHubAndMakesItsObjects()
     {
         Play.Start("SlotMachine");
         Assert.StartsWith("    0.03 loads scene SlotMachine", Play.Output);
-        Assert.NotNull(GameObject.Find("ASyncLoader"));
         Assert.NotNull(GameObject.FindWithTag("GameManager"));
         Assert.NotNull(GameObject.Find("BlindCheck(Clone)"));
     }

@@ -80,17 +80,6 @@ public class HuntTests
     }
 
     [Fact]
-    public void MissLosesAShotAndSaysSo()
-    {
-        Play.Start("Hunt");
-        Play.Do("wait 5");
-        string miss = Shoot(6, 6);
-        InOrder(miss, "RELEASE_", "arrowFly", "MISS_", "SHOTS_LEFT_2");
-        Assert.DoesNotContain("HIT_", miss);
-        Assert.Equal(0, Score);
-    }
-
-    [Fact]
     public void TenAnimalsEndTheHuntWithANewHighScoreThatHighScoreReads()
     {
         Play.Start("Hunt");
@@ -186,7 +175,10 @@ public class HuntTests
     {
         Play.Start("Hunt");
         Play.Do("wait 5");
-        Assert.Contains("SHOTS_LEFT_2", Shoot(6, 6));
+        string miss = Shoot(6, 6);
+        InOrder(miss, "RELEASE_", "arrowFly", "MISS_", "SHOTS_LEFT_2");
+        Assert.DoesNotContain("HIT_", miss);
+        Assert.Equal(0, Score);
         Assert.Contains("SHOTS_LEFT_1", Shoot(6, 6));
         string last = Shoot(6, 6) + Play.Do("wait 3");
         InOrder(last, "MISS_", "GAME_OVER");

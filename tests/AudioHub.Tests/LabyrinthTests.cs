@@ -50,6 +50,12 @@ public class LabyrinthTests
         Play.Do("wait 5", "key RightArrow", "wait 6");
     }
 
+    // a double click reads the open passages
+    static string Passages(float listen)
+    {
+        return Play.Do("down Mouse0", "up Mouse0", "down Mouse0", "up Mouse0", "wait " + listen);
+    }
+
     static string Walk(string key)
     {
         return Play.Do("key " + key, "wait 2.5");
@@ -116,7 +122,7 @@ public class LabyrinthTests
         var (room, way) = Sides(start).First(side => side.room != null);
         InOrder(Walk(way), "WalkSource plays footSteps", "WalkSource plays footSteps", "WalkSource plays footSteps", "WalkSource plays footSteps");
         Assert.Same(room, Game.currentRoom);
-        Assert.Contains(room.OpenPassages > 1 ? "plays passages_open" : "plays passage_open", Play.Do("key Tab", "wait 3"));
+        Assert.Contains(room.OpenPassages > 1 ? "plays passages_open" : "plays passage_open", Passages(3));
     }
 
     [Fact]
@@ -126,9 +132,9 @@ public class LabyrinthTests
         Room room = new Room(new Vector2(9, 9));
         room.North = room.East = room.South = room.West = Game.currentRoom;
         Game.currentRoom = room;
-        InOrder(Play.Do("key Tab", "wait 4"), "direction_north", "direction_east", "direction_south", "plays and", "direction_west", "passages_open");
+        InOrder(Passages(4), "direction_north", "direction_east", "direction_south", "plays and", "direction_west", "passages_open");
         room.North = room.East = room.South = null;
-        string output = Play.Do("key Tab", "wait 2");
+        string output = Passages(2);
         InOrder(output, "direction_west", "passage_open");
         Assert.DoesNotContain("plays and", output);
     }

@@ -36,8 +36,6 @@ public class LabyrinthInput : MonoBehaviour
             currentInput = PlayerInput.SwipeLeft;
         if (Input.GetKeyDown(KeyCode.RightArrow))
             currentInput = PlayerInput.SwipeRight;
-        if (Input.GetKeyDown(KeyCode.Tab))
-            currentInput = PlayerInput.DoubleClick;
 
         if (Input.GetMouseButtonDown(0))
         {
