@@ -35,6 +35,7 @@ public static class BlocksScene
             game.warningSounds[i] = Scenes.Add<AudioSource>("Warning" + i);
             game.warningSounds[i].clip = Scenes.Clip("warning");
             game.warningSounds[i].loop = true;
+            game.warningSounds[i].panStereo = -1f + 0.66f * i;
         }
         game.blockSoundSource = Scenes.Add<AudioSource>("BlockSound");
         game.echoeSource = Scenes.Add<AudioSource>("EchoSound");

@@ -94,7 +94,10 @@ public class BlocksTests
         Assert.Equal(kind, Block(0, 8).getType());
         Assert.Contains("plays hitWall pan -1", Play.Do("key LeftArrow"));
 
+        // the score reaches the easter egg's threshold
+        typeof(BG_GameManager).GetField("eggThreshold", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Game, 1);
         string drop = Play.Do("key DownArrow", "wait 1.1");
+        Assert.Contains("NumberReader plays eggs", drop);
         Assert.Contains("BlockDrop plays fastDown pan -1", drop);
         Assert.Contains("BlockDrop plays hitGround", drop);
         Assert.Contains("Score shows \"Score: 1\"", drop);
@@ -119,7 +122,7 @@ public class BlocksTests
     public void FullColumnWarnsEndsTheGameAndSavesTheScore()
     {
         string output = FillColumn(0);
-        Assert.Contains("Warning1 plays warning", output);
+        Assert.Contains("Warning1 plays warning pan -0.34", output);
         string[] end = { "plays gameOver", "plays newHighScore", "plays youGathered", "plays points", "plays lost", "loads scene MainMenu" };
         int[] at = end.Select(s => output.IndexOf(s)).ToArray();
         Assert.True(at.All(i => i >= 0) && at.SequenceEqual(at.OrderBy(i => i)), output);

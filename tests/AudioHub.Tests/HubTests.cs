@@ -66,9 +66,9 @@ public class HubTests
         Assert.Contains("GlobalOverlay plays overlay_click_settings", Play.Do("key S"));
         Assert.True(PauseManager._instance.isPaused);
         Assert.DoesNotContain("overlay_click_settings", Play.Do("key S"));
-        Play.Do("call PauseManager TogglePause");
+        Assert.Contains("loads scene MainMenu", Play.Do("key Backspace", "wait 0.1"));
         Assert.False(PauseManager._instance.isPaused);
-        Assert.Contains("loads scene SettingsMenu", Play.Do("key Backspace", "wait 1", "key S", "wait 1"));
+        Assert.Contains("loads scene SettingsMenu", Play.Do("key S", "wait 1"));
         Assert.False(PauseManager._instance.isPaused);
         Assert.Contains("loads scene MainMenu", Play.Do("key Escape", "wait 1"));
     }
@@ -107,11 +107,15 @@ public class HubTests
         Begin();
         Assert.Contains("screenshot ScreenShot1.png", Play.Do("key L", "key L"));
         Play.Do(Calls("SettingsManager", "SetVolume 0.3 VOICE", "SetVolume 0.4 SFX", "SetVolume 0.2 AMBIENT"));
-        AudioSource[] queues = Find<AudioManager>("AudioManager").GetComponents<AudioSource>();
-        Assert.Equal(new[] { 0.3f, 0.4f, 0.3f, 0.2f, 0.3f, 0.4f }, new[] { Find<AudioSource>("InfoCorner").volume, Find<AudioSource>("GlobalOverlay").volume,
-            Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume, queues[0].volume, queues[1].volume });
+        float[] Volumes()
+        {
+            AudioSource[] queues = Find<AudioManager>("AudioManager").GetComponents<AudioSource>();
+            return new[] { Find<AudioSource>("InfoCorner").volume, Find<AudioSource>("GlobalOverlay").volume, Find<AudioSource>("BorderSource").volume,
+                Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume, queues[0].volume, queues[1].volume };
+        }
+        Assert.Equal(new[] { 0.3f, 0.4f, 0.4f, 0.3f, 0.2f, 0.3f, 0.4f }, Volumes());
         Play.Restart("SlotMachine", "CONTINUE");
-        Assert.Equal(new[] { 0.3f, 0.2f }, new[] { Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume });
+        Assert.Equal(new[] { 0.3f, 0.4f, 0.4f, 0.3f, 0.2f, 0.3f, 0.4f }, Volumes());
     }
 
     [Fact]
@@ -151,7 +155,7 @@ public class HubTests
         Assert.Equal(new[] { "numbers0", "tens2", "numbers1", "point", "numbers0", "numbers5", "numbers4" }, Spoken(said));
         Assert.False(reader.isPlaying);
         Play.Do(Calls("NumberReader", "readNumber 1", "addPause 2", "readNumber 2"));
-        Assert.Equal(4f, reader.getTime(), 2);
+        Assert.Equal(0f, reader.getTime());
         Assert.DoesNotContain("numbers2", Play.Do("call NumberReader startReading", "wait 1.5"));
         Assert.InRange(reader.getTime(), 2.3f, 2.6f);
         Assert.Contains("numbers2", Play.Do("wait 1.5"));

@@ -116,7 +116,11 @@ public class SlotMachineTests
 
         InGame();
         Game.money = 2500;
-        Assert.Contains("plays newHighScore", Play.Do("key Escape", "wait 1"));
+        // leaving says the new high score, then goes to the main menu
+        string leaving = Play.Do("key Escape", "wait 0.5");
+        Assert.Contains("plays newHighScore", leaving);
+        Assert.DoesNotContain("loads scene", leaving);
+        Assert.Contains("loads scene MainMenu", Play.Do("wait 1"));
         Play.Restart("SlotMachine", "HIGH_SCORE");
         Play.Do("wait 8");
         Assert.Contains("plays highestScore", Play.Output);

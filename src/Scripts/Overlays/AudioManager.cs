@@ -111,6 +111,7 @@ public class AudioManager : MonoBehaviour
 		for (int i = 0; i < audioSources.Length; i++) {
 			audioSources [i] = GetComponents<AudioSource> () [i];
 		}
+		UpdateVolume ();
 	}
 
 	void Update ()

@@ -115,6 +115,8 @@ public class GlobalOverlay : MonoBehaviour
 		{
 			overlayImages[i] = buttons[i].GetComponent<Image>();
 		}
+
+		SetVolume ();
 	}
 
 	void OnEnable()
@@ -388,8 +390,16 @@ public class GlobalOverlay : MonoBehaviour
 	{
 		SettingsManager.settings.isSettingsScreen = false;
 		GameObject game = GameObject.FindWithTag("GameManager");
-		if (game != null && game.GetComponent<Labyrinth>() != null) game.GetComponent<Labyrinth>().Back();
-		if (game != null && game.GetComponent<SM_GameManager>() != null) game.GetComponent<SM_GameManager>().CheckHighScore();
+		Labyrinth labyrinth = game != null ? game.GetComponent<Labyrinth>() : null;
+		SM_GameManager slotMachine = game != null ? game.GetComponent<SM_GameManager>() : null;
+		if (labyrinth != null)
+			labyrinth.Back();
+		//the slot machine says a new high score, then leaves by itself unless it is paused
+		if (slotMachine != null) {
+			slotMachine.CheckHighScore();
+			if (!PauseManager._instance.isPaused)
+				return;
+		}
 		ScreenManager.Back ();
 	}
 

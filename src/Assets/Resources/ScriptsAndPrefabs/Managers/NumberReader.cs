@@ -110,9 +110,13 @@ public class NumberReader : MonoBehaviour
         currentEnd = Time.time;
     }
 
-    //seconds of speech and pauses still to come
+    //seconds of speech and pauses still to come in the reading under way
     public float getTime()
     {
+        if (!isPlaying)
+        {
+            return 0f;
+        }
         float time = Mathf.Max(currentEnd - Time.time, 0f);
         foreach (float length in lengths)
         {
