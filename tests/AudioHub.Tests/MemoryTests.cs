@@ -151,6 +151,8 @@ public class MemoryTests
         Play.Do("wait 8");
         int other = Stranger(0);
         string closed = OpenPair(0, other);
+        Assert.Contains("GameManager plays " + AnimalClips[(int)Boxes()[0].animalStored], closed);
+        Assert.Contains("GameManager plays " + AnimalClips[(int)Boxes()[other].animalStored], closed);
         Assert.Contains("GameManager plays household_door_slam_0", closed);
         Assert.DoesNotContain("sweep_magical_03", closed);
         // a third box is not opened while two are open

@@ -36,7 +36,9 @@ public class MemoryGameManager : MonoBehaviour, IRepeater
     NumberReader reader;
     AudioSource knockSource;
     AudioSource doorSource;
+    //the first and the second box opened are heard each on its own source
     AudioSource animalSource;
+    AudioSource secondAnimalSource;
     AudioClip[] animalSounds;
     AudioClip[] boxAmounts;
     AudioClip[] doorSlams;
@@ -83,6 +85,7 @@ public class MemoryGameManager : MonoBehaviour, IRepeater
         knockSource = gameObject.AddComponent<AudioSource>();
         doorSource = gameObject.AddComponent<AudioSource>();
         animalSource = gameObject.AddComponent<AudioSource>();
+        secondAnimalSource = gameObject.AddComponent<AudioSource>();
         animalSounds = new AudioClip[] { sounds.cat_meow_09, sounds.chicken_cackle_03, sounds.cow_moo_01, sounds.frog_ribbit_01,
             sounds.geese_02, sounds.goat_bleat_15, sounds.horse_whinny_01, sounds.neighbor_dog03, sounds.PigSqueal,
             sounds.rooster_crow01, sounds.SheepBaa, sounds.turkey_01 };
@@ -222,9 +225,10 @@ public class MemoryGameManager : MonoBehaviour, IRepeater
         doorSource.panStereo = getPan(col);
         doorSource.clip = sounds.household_door_open;
         doorSource.Play();
-        animalSource.panStereo = doorSource.panStereo;
-        animalSource.clip = animalSounds[(int)animal];
-        animalSource.PlayDelayed(doorSource.clip.length);
+        AudioSource source = openBoxId < 0 ? animalSource : secondAnimalSource;
+        source.panStereo = doorSource.panStereo;
+        source.clip = animalSounds[(int)animal];
+        source.PlayDelayed(doorSource.clip.length);
 
         if (openBoxId < 0)
         {
@@ -244,7 +248,7 @@ public class MemoryGameManager : MonoBehaviour, IRepeater
     IEnumerator checkPair(int first, int second, bool isPair)
     {
         isChecking = true;
-        yield return new WaitForSeconds(doorSource.clip.length + animalSource.clip.length);
+        yield return new WaitForSeconds(doorSource.clip.length + secondAnimalSource.clip.length);
         isChecking = false;
 
         if (isPair)
@@ -389,5 +393,6 @@ public class MemoryGameManager : MonoBehaviour, IRepeater
         knockSource.volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
         doorSource.volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
         animalSource.volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
+        secondAnimalSource.volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
     }
 }
