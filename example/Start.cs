@@ -60,7 +60,7 @@ public static class Start
         var go = GameObject.Find(name);
         var targets = go == null ? new object[0] : go.GetComponents<Component>();
         var types = targets.Select(t => t.GetType()).Concat(typeof(SettingsManager).Assembly.GetTypes().Where(t => t.Name == name));
-        var calls = targets.Select(t => (target: t, type: t.GetType(), flags: BindingFlags.Public | BindingFlags.Instance))
+        var calls = targets.SelectMany(t => t.GetType().GetInterfaces().Prepend(t.GetType()).Select(type => (target: t, type, flags: BindingFlags.Public | BindingFlags.Instance)))
             .Concat(types.Select(t => (target: (object)null, type: t, flags: BindingFlags.Public | BindingFlags.Static)));
         foreach (var (target, type, flags) in calls)
             foreach (var m in type.GetMethods(flags).Where(m => m.Name == method && m.GetParameters().Length == args.Length))

@@ -999,7 +999,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
         {
             #region HIT
             target.mouseHover = false;
-            Vector2 currentPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+            Vector2 currentPosition = new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
             yield return new WaitForSeconds(0.3f);
             hitSource.clip = soundFX[Random.Range((int)SFX.HIT_1, (int)SFX.HIT_4 + 1)];
             hitSource.Play();

@@ -166,6 +166,19 @@ public class ArcheryTests
         Assert.Matches("GameManager plays " + clip, said);
     }
 
+    [Fact]
+    public void ATenIsReadWithAnyOfItsFourPhrases()
+    {
+        var heard = new System.Collections.Generic.HashSet<string>();
+        for (int seed = 1; seed <= 8; seed++)
+        {
+            Play.Start("Archery", "NEW_GAME", seed);
+            Play.Do("wait 9");
+            heard.UnionWith(Spoken(Shoot(0)).Where(clip => clip.StartsWith("Archery_Special_Number_10_random_")));
+        }
+        Assert.Equal(4, heard.Count);
+    }
+
     [Theory]
     [InlineData(0, true)]
     [InlineData(20, false)]

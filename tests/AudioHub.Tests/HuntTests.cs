@@ -138,7 +138,7 @@ public class HuntTests
     }
 
     [Fact]
-    public void ASoonerHitScoresMore()
+    public void ASoonerOrCloserHitScoresMore()
     {
         int[] scores = new int[3];
         float[] waits = { 5, 15, 30 };
@@ -150,6 +150,11 @@ public class HuntTests
             scores[i] = Score;
         }
         Assert.True(scores[0] > scores[1] && scores[1] > scores[2] && scores[2] > 0, string.Join(" ", scores));
+        // a hit within 0.1 of the animal earns the closeness bonus
+        Play.Start("Hunt");
+        Play.Do("wait 5");
+        Assert.Contains("HIT_", Shoot(0.5f));
+        Assert.True(Score < scores[0], Score + " " + scores[0]);
     }
 
     // a hunt started (from the menu) with the visual aids off or on, maybe turned on before the hit

@@ -108,6 +108,8 @@ public class LabyrinthTests
         Play.Do("wait 3");
         InOrder(Play.Output, "NumberReader plays welcome", "NumberReader plays doors0", "NumberReader plays good_luck");
         Assert.DoesNotContain("follow_this_sound", Play.Output);
+        Play.Restart("Labyrinth");
+        Assert.Contains("DingSource plays skipSound", Play.Do("call GameManager QuitTutorial"));
     }
 
     [Fact]
@@ -117,8 +119,14 @@ public class LabyrinthTests
             { "DownArrow", " pitch 0.9\n" }, { "LeftArrow", " pan -1\n" } };
         StartGame();
         Room start = Game.currentRoom;
+        string bonked = "";
         foreach (var (next, key) in Sides(start).Where(side => side.room == null))
-            Assert.Matches("WallSource plays wallBonk\\d" + bonks[key], Play.Do("key " + key, "wait 1"));
+            for (int i = 0; i < 4; i++)
+            {
+                bonked += Play.Do("key " + key, "wait 1");
+                Assert.Matches("WallSource plays wallBonk\\d" + bonks[key] + "$", bonked);
+            }
+        Assert.Contains("wallBonk2", bonked);
         var (room, way) = Sides(start).First(side => side.room != null);
         InOrder(Walk(way), "WalkSource plays footSteps", "WalkSource plays footSteps", "WalkSource plays footSteps", "WalkSource plays footSteps");
         Assert.Same(room, Game.currentRoom);
@@ -186,6 +194,7 @@ public class LabyrinthTests
         float time = FinishGame();
         InOrder(Play.Output, "NumberReader plays last", "NumberReader plays doors2", "NumberReader plays finish_1", "NumberReader plays seconds",
             "NumberReader plays finish_all_2", "NumberReader plays new_record", "loads scene MainMenu");
+        Assert.Contains("WalkSource plays footSteps3", Play.Output);
         HighScore score = SaveLoadManager.LoadScore(SaveLoadManager.Games.LABYRINTH);
         Assert.Equal(time, score.timers[0]);
         Assert.Equal((1800 - (int)score.timers[0]) * 2, score.gameScores[0]);
@@ -195,6 +204,18 @@ public class LabyrinthTests
         Play.Do("wait 10");
         InOrder(Play.Output, "HighScoreText shows \"" + score.gameScores[0] + " POINTS\"", "NumberReader plays highest_score",
             "NumberReader plays points", "NumberReader plays repeat_highscore_pc");
+    }
+
+    [Fact]
+    public void LeavingTheEndingKeepsNoContinue()
+    {
+        StartGame();
+        FinishLevel();
+        FinishLevel();
+        foreach (string key in WayOut()) Walk(key);
+        Assert.Equal("Ending", Field("gameState").ToString());
+        Assert.Contains("loads scene MainMenu", Play.Do("key Escape", "wait 0.1"));
+        Assert.False(SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.LABYRINTH]);
     }
 
     [Fact]

@@ -664,7 +664,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
     public void Back()
     {
         if (gameState != GameState.HighScore && gameState != GameState.Welcome &&
-            gameState != GameState.Tutorial1 && gameState != GameState.Tutorial2 && gameState != GameState.Tutorial3)
+            gameState != GameState.Tutorial1 && gameState != GameState.Tutorial2 && gameState != GameState.Tutorial3 &&
+            gameState != GameState.EndingDoor && gameState != GameState.Ending)
         {
             SaveGame();
         }
@@ -983,7 +984,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
 
         for (int i = 0; i < 4; i++)
         {
-            AudioClip clip = footSteps[(int)UnityEngine.Random.Range(0, footSteps.Length - 1)];
+            AudioClip clip = footSteps[(int)UnityEngine.Random.Range(0, footSteps.Length)];
             walkQueue.Enqueue(clip);
 
             reader.addPause(clip.length);
@@ -1403,7 +1404,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
     }
     void hitWall()
     {
-        wallSource.clip = wallBonk[UnityEngine.Random.Range(0, wallBonk.Length - 1)];
+        wallSource.clip = wallBonk[UnityEngine.Random.Range(0, wallBonk.Length)];
         wallSource.Play();
     }
     IEnumerator vibrate(float delay)

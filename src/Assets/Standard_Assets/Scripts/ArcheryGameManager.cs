@@ -840,7 +840,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 			int random = Random.Range(0, sounds.cheerEggs.Length);
 			sfxQueue.Enqueue(sounds.cheerEggs[random]);
 			StartCoroutine("playSfxQueue");
-			random = Random.Range(0, 3);
+			random = Random.Range(0, 4);
 			switch (random) {
 				case 0:
 					reader.addToQueue(sounds.Archery_Special_Number_10_random_1);
@@ -853,7 +853,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 					reader.readNumber(10);
 					reader.addToQueue(sounds.Archery_Points);
 					break;
-				case 4:
+				case 3:
 					reader.addToQueue(sounds.Archery_Special_Number_10_random_4);
 					reader.readNumber(10);
 					reader.addToQueue(sounds.Archery_Points);
