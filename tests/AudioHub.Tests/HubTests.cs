@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -135,6 +136,30 @@ public class HubTests
             Assert.StartsWith("SLOT MACHINE:2500,ARCHERY:0,HUNT:0,", text);
             Assert.Contains("Upload date: ", text);
         }
+    }
+
+    [Fact]
+    public void PostHighScoreOnAFirstRunBeforeAnySave()
+    {
+        Play.Start("Memory");
+        Assert.Contains("opens http://www.highscores.example/", Play.Do("call SaveLoadManager PostHighScore"));
+    }
+
+    [Fact]
+    public void SettingsAndSavesWrittenUnderACommaLocaleReadBack()
+    {
+        CultureInfo was = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Begin();
+            Play.Do("call SettingsManager SetVolume 0.45 SFX");
+            SaveLoadManager.SaveGame(SaveLoadManager.Games.MEMORY, new HighScore(new long[] { 5 }, new float[] { 12.5f }));
+            Play.Restart("SlotMachine", "CONTINUE");
+            Assert.Equal(0.45f, SettingsManager.settings.sfx);
+            Assert.Equal(12.5f, SaveLoadManager.LoadScore(SaveLoadManager.Games.MEMORY).timers[0]);
+        }
+        finally { CultureInfo.CurrentCulture = was; }
     }
 
     [Fact]

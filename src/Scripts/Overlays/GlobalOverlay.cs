@@ -149,13 +149,13 @@ public class GlobalOverlay : MonoBehaviour
 		if (isDisabled)
 			return;
 
-		if (Input.GetKeyDown(KeyCode.Escape)|| Input.GetKeyDown(KeyCode.Backspace))
+		if ((Input.GetKeyDown(KeyCode.Escape)|| Input.GetKeyDown(KeyCode.Backspace)) && backButton.activeSelf)
 		{
 			OnDoubleClick(0);
 			return;
 		}
 
-		if (Input.GetKeyDown (KeyCode.S)) {
+		if (Input.GetKeyDown (KeyCode.S) && settingsButton.activeSelf) {
 			OnDoubleClick (3);
 			return;
 		}

@@ -107,7 +107,7 @@ public class SaveLoadManager : MonoBehaviour
             }
             text += gameTitle;
             text += fieldSeparator;
-            text += _instance.scores[counter].ToString();
+            text += _instance.scores[counter] != null ? _instance.scores[counter].ToString() : "0";
             text += separator;
         }
         text += "Upload date: " + System.DateTime.Now;
@@ -162,7 +162,7 @@ public class SaveLoadManager : MonoBehaviour
                 for (int j = 0; j < scores[i].gameScores.Length; ++j)
                 {
                     writer.WriteElementString("GameScore", scores[i].gameScores[j].ToString());
-                    writer.WriteElementString("Timer", scores[i].timers[j].ToString());
+                    writer.WriteElementString("Timer", XmlConvert.ToString(scores[i].timers[j]));
                 }
                 writer.WriteEndElement();
             }
@@ -197,7 +197,7 @@ public class SaveLoadManager : MonoBehaviour
             //SAMURAI TOURNAMENT
             writer.WriteElementString("ST_Level", string.Empty + ST_Level);
             writer.WriteElementString("SD_Level", string.Empty + SD_Level);
-            writer.WriteElementString("ST_TotalTime", string.Empty + ST_TotalTime);
+            writer.WriteElementString("ST_TotalTime", XmlConvert.ToString(ST_TotalTime));
 
             //SAMURAI DOJO
             writer.WriteElementString("SD_TotalHits", string.Empty + SD_TotalHits);
@@ -209,14 +209,14 @@ public class SaveLoadManager : MonoBehaviour
             //MEMORY
             writer.WriteElementString("Memory_level", string.Empty + Memory_level);
             writer.WriteElementString("Memory_numTries", string.Empty + Memory_numTries);
-            writer.WriteElementString("Memory_totalTime", string.Empty + Memory_totalTime);
+            writer.WriteElementString("Memory_totalTime", XmlConvert.ToString(Memory_totalTime));
 
             //LABYRINTH
-            writer.WriteElementString("Labyrinth_totalTime", string.Empty + Labyrinth_totalTime);
+            writer.WriteElementString("Labyrinth_totalTime", XmlConvert.ToString(Labyrinth_totalTime));
             writer.WriteElementString("Labyrinth_level", string.Empty + Labyrinth_level);
 
             //HUNT
-            writer.WriteElementString("Hunt_totalTime", string.Empty + hunt_totalTime);
+            writer.WriteElementString("Hunt_totalTime", XmlConvert.ToString(hunt_totalTime));
             writer.WriteElementString("Hunt_level", string.Empty + hunt_level);
 
             writer.WriteElementString("SD_CurrentScore", string.Empty + SD_CurrentScore);
@@ -241,7 +241,7 @@ public class SaveLoadManager : MonoBehaviour
     {
         if (System.IO.File.Exists(Application.persistentDataPath + "/" + saveFileName))
         {
-            XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + saveFileName);
+            using XmlReader reader = XmlReader.Create(Application.persistentDataPath + "/" + saveFileName);
             while (reader.Read())
             {
                 if (reader.HasAttributes && reader.Name == "Score")

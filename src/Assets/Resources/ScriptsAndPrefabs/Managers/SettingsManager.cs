@@ -181,12 +181,12 @@ public class SettingsManager : MonoBehaviour
             writer.WriteStartDocument();
             writer.WriteStartElement("SaveFile");
             writer.WriteStartElement("AudioSettings");
-            writer.WriteElementString("SFX", string.Empty + settings.sfx);
-            writer.WriteElementString("Voice", string.Empty + settings.voice);
-            writer.WriteElementString("Ambient", string.Empty + settings.ambient);
+            writer.WriteElementString("SFX", XmlConvert.ToString(settings.sfx));
+            writer.WriteElementString("Voice", XmlConvert.ToString(settings.voice));
+            writer.WriteElementString("Ambient", XmlConvert.ToString(settings.ambient));
             writer.WriteElementString("Border", XmlConvert.ToString(settings.borderSoundOn));
-            writer.WriteElementString("Music", string.Empty + settings.music);
-            writer.WriteElementString("Location", string.Empty + settings.location);
+            writer.WriteElementString("Music", XmlConvert.ToString(settings.music));
+            writer.WriteElementString("Location", XmlConvert.ToString(settings.location));
             writer.WriteEndElement();
             writer.WriteStartElement("GameSettings");
             writer.WriteElementString("FirstTimePlaying", XmlConvert.ToString(settings.firstTimePlaying));
@@ -205,7 +205,7 @@ public class SettingsManager : MonoBehaviour
     {
         if (System.IO.File.Exists(settings.savePath + settings.saveFileName))
         {
-            XmlReader reader = XmlReader.Create(settings.savePath + settings.saveFileName);
+            using XmlReader reader = XmlReader.Create(settings.savePath + settings.saveFileName);
 
             while (reader.Read())
             {
@@ -226,6 +226,7 @@ public class SettingsManager : MonoBehaviour
                     if (reader.ReadToFollowing("Border"))
                     {
                         settings.borderSoundOn = reader.ReadElementContentAsBoolean();
+                        settings.border = settings.borderSoundOn ? 1 : 0;
                     }
                     if (reader.ReadToFollowing("Music"))
                     {
