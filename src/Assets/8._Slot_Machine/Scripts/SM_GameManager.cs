@@ -1286,13 +1286,13 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 					}
 					else
 					{
-						hasClicked = false;
-						readHighScore();
 						if(Vector2.Distance(SettingsManager.settings.firstTapPosition, Input.mousePosition) > SettingsManager.minTapRadius)
 						{
 							SettingsManager.settings.firstTapPosition = Input.mousePosition;
 							return;
 						}
+						hasClicked = false;
+						readHighScore();
 					}
 				}
 
@@ -1336,7 +1336,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 
 		if(currentState == Game.Welcome)
 		{
-			if(currentInput == PlayerInput.SwipeDown ||	currentInput == PlayerInput.SwipeDown || currentInput == PlayerInput.SwipeLeft || currentInput == PlayerInput.SwipeRight)
+			if(currentInput == PlayerInput.SwipeDown ||	currentInput == PlayerInput.SwipeUp || currentInput == PlayerInput.SwipeLeft || currentInput == PlayerInput.SwipeRight)
 			{
 				skipToNext();
 				manageGameState();
@@ -1350,6 +1350,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 	{
 		if(Input.touchCount > 1)
 		{
+			currentInput = PlayerInput.Null;
 			return;
 		}
 		else
