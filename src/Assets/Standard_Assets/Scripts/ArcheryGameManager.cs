@@ -433,7 +433,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 		reader.addPause(0.5f);
 		reader.startReading();
 		waitTime = reader.getTime();
-		StartCoroutine("changeState", reader.getTime());
+		StartCoroutine("changeState");
 	}
 	
 	// first time intro---------------
@@ -454,7 +454,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 		reader.startReading();
 		waitTime = reader.getTime();
 		updateGameText();
-		StartCoroutine("changeState", reader.getTime());
+		StartCoroutine("changeState");
 	}
 	
 	//Rounds ------------------
