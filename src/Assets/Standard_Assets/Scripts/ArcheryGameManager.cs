@@ -124,7 +124,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 	private void playCancelPullSound (float time) {
 		sfxSource.Stop();
 		releaseSource.Stop();
-		float ratio = 1 - time / sfxSource.clip.length;
+		float ratio = Mathf.Max(0, 1 - time / sfxSource.clip.length);
 		if (sfxSource.clip == sounds.bow_draw_01) {
 			releaseSource.clip = sounds.bow_cancel_01;
 		}
@@ -520,7 +520,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 	private bool checkHighScore () {
 		long[] scores = highScore.gameScores;
 		bool hasNewHighScore = false;
-		if (scores[0] == 0) {
+		if (scores[0] == 0 && totalScore > 0) {
 			scores[0] = totalScore;
 			hasNewHighScore = true;
 			highScore.gameScores = scores;
