@@ -82,6 +82,8 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var method = Host.FindMethod(GetType(), methodName);
+            // as Unity, refuses an argument that the coroutine does not take
+            if (value != null && method.GetParameters().Length == 0) { Host.Print("error " + methodName + " takes no argument"); return null; }
             object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
             return Host.StartRoutine(this, (IEnumerator)Host.Invoke(method, this, args), methodName);
         }

@@ -52,6 +52,9 @@ public class ArcheryTests
         Assert.Contains("Archery_Round", spoken);
         Assert.DoesNotContain("Archery_1_Instruction_alternative_1_pc", spoken);
         Assert.True(Game.aim.GetComponent<Image>().enabled);
+
+        Play.Restart("Archery");
+        Assert.Contains("Archery_Round", Play.Do("wait 4"));
     }
 
     [Fact]
