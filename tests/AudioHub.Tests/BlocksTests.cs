@@ -70,6 +70,16 @@ public class BlocksTests
     }
 
     [Fact]
+    public void WelcomeRepeatedStartsTheGameAfterTheRepeat()
+    {
+        Play.Start("Blocks", "NEW_GAME_FROM_TUTORIAL");
+        Play.Restart("Blocks");
+        string output = Play.Do("wait 1", "call SettingsRepeatInstruction RepeatInstruction", "wait 6");
+        float[] welcome = Times(output, "plays welcome");
+        Assert.True(welcome.Length == 2 && Times(output, "BlockSound plays")[0] > welcome[1], output);
+    }
+
+    [Fact]
     public void TutorialPlaysTheStepsSkippableWithSpaceOrReturn()
     {
         Play.Start("Blocks", "TUTORIAL");
@@ -180,6 +190,20 @@ public class BlocksTests
         Assert.Equal(Kind.Empty, Block(2, 0).getType());
         for (int x = 0; x < 4; x++)
             Assert.Equal(Kind.Empty, Block(x, 1).getType());
+    }
+
+    [Fact]
+    public void TwoBlocksFallingIntoOneGroupClearItOnce()
+    {
+        Play.Start("Blocks", "NEW_GAME_FROM_TUTORIAL");
+        Kind t = Top(1), u = Other(t);
+        // rows from 0: t _ t u / _ _ u _ / _ _ u _; the falling t clears row 0, then both u of column 2 fall beside the third
+        Block(0, 0).setType(t); Block(2, 0).setType(t); Block(3, 0).setType(u);
+        Block(2, 1).setType(u); Block(2, 2).setType(u);
+
+        string output = Play.Do("key DownArrow", "wait 3");
+        Assert.Contains("Score shows \"Score: 7\"", output);
+        Assert.DoesNotContain("Score: 8", output);
     }
 
     [Fact]

@@ -99,7 +99,7 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
         switch (currentState)
         {
             case GameState.Welcome:
-                StopCoroutine("changeState");
+                StopCoroutine("intro");
                 PlayWelcome();
                 break;
 
@@ -1054,7 +1054,8 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
         {
             for (int i = 0; i < tempBlocksToBeCleared.Count; i++)
             {
-                blocksToBeCleared.Add(tempBlocksToBeCleared[i]);
+                if (!blocksToBeCleared.Contains(tempBlocksToBeCleared[i]))
+                    blocksToBeCleared.Add(tempBlocksToBeCleared[i]);
             }
 
             numTimesCleared += 1;
