@@ -391,14 +391,14 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
 
         bool isChanged = false;
 
-        if (currentScores[0] == 0)
+        if (currentScores[0] == 0 && score > 0)
         {
             currentScores[0] = score;
             isChanged = true;
             highScore.gameScores = currentScores;
         }
 
-        for (int i = 0; i < currentScores.Length; i++)
+        for (int i = 0; i < currentScores.Length && !isChanged; i++)
         {
             if (score > currentScores[i])
             {
@@ -967,10 +967,10 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
             return;
         }
         blockSoundSource.clip = soundManager.blocks[(int)currentType];
-        blockSoundSource.transform.position = getAudioPosition(horizontal, blockHeight);
-        blockSoundSource.panStereo = getStereo(horizontal);
+        blockSoundSource.transform.position = getAudioPosition(hori, height);
+        blockSoundSource.panStereo = getStereo(hori);
         float vol = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
-        blockSoundSource.volume = Mathf.Lerp(vol * 0.1f, vol, 1f - ((float)blockHeight / (float)(lines.Length - 1)));
+        blockSoundSource.volume = Mathf.Lerp(vol * 0.1f, vol, 1f - ((float)height / (float)(lines.Length - 1)));
         clearSource.clip = soundManager.clearBlocks[0];
         clearSource.Play();
         blockSoundSource.Play();
