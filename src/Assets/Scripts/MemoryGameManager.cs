@@ -328,6 +328,8 @@ public class MemoryGameManager : MonoBehaviour, IRepeater
     {
         if (!PauseManager._instance.isPaused)
             ScreenManager.Back();
+        else
+            Invoke("DelayedLoadMain", 0);
     }
 
     bool checkHighScore()

@@ -81,7 +81,7 @@ public class MemorySoundManager : MonoBehaviour {
 			XmlReader xmlReader = XmlReader.Create(new StringReader(text.text));
 			
 			
-			while (xmlReader.Read())
+			while (!xmlReader.EOF)
 			{
 				if (xmlReader.NodeType == XmlNodeType.Element) // The node is an element.
 				{
@@ -253,7 +253,14 @@ public class MemorySoundManager : MonoBehaviour {
 					case "General_Games_Seconds":
 						General_Games_Seconds = (AudioClip)Resources.Load(xmlReader.ReadInnerXml());
 						break;
+					default:
+						xmlReader.Read();
+						break;
 					}
+				}
+				else
+				{
+					xmlReader.Read();
 				}
 			}
 		}
