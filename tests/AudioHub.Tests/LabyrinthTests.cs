@@ -219,6 +219,17 @@ public class LabyrinthTests
     }
 
     [Fact]
+    public void RunningOutOfTimeFailsAndLeavesNoScoreNorContinue()
+    {
+        StartGame();
+        string output = Play.Do("wait 1800", "wait 25");
+        InOrder(output, "NumberReader plays fail", "loads scene MainMenu");
+        Assert.DoesNotContain("congrats_", output);
+        Assert.Equal(0, SaveLoadManager.LoadScore(SaveLoadManager.Games.LABYRINTH).gameScores[0]);
+        Assert.False(SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.LABYRINTH]);
+    }
+
+    [Fact]
     public void HighScoreKeepsTheFastestTime()
     {
         StartGame();

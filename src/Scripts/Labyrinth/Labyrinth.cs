@@ -1456,6 +1456,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                     reader.stopReading();
                     reader.addToQueue(gameAudioClips[(int)SOUNDS.FAIL]);
                     reader.startReading();
+                    ClearSave();
+                    Invoke("DelayedLoadMain", reader.getTime());
                     return;
                 }
                 else
