@@ -785,8 +785,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 if (currentRoom.North != null)
                 {
                     paintScript.createWalkThroughDoorAt(currentRoom, Direction.North);
-                    walkSomewhere();
                     walkingDirection = Direction.North;
+                    walkSomewhere();
                 }
                 else
                 {
@@ -800,8 +800,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 if (currentRoom.West != null)
                 {
                     paintScript.createWalkThroughDoorAt(currentRoom, Direction.West);
-                    walkSomewhere();
                     walkingDirection = Direction.West;
+                    walkSomewhere();
                 }
                 else
                 {
@@ -814,8 +814,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 if (currentRoom.South != null)
                 {
                     paintScript.createWalkThroughDoorAt(currentRoom, Direction.South);
-                    walkSomewhere();
                     walkingDirection = Direction.South;
+                    walkSomewhere();
                 }
                 else
                 {
@@ -828,8 +828,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 if (currentRoom.East != null)
                 {
                     paintScript.createWalkThroughDoorAt(currentRoom, Direction.East);
-                    walkSomewhere();
                     walkingDirection = Direction.East;
+                    walkSomewhere();
                 }
                 else
                 {
@@ -1425,8 +1425,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                     {
                         input.currentInput = LabyrinthInput.PlayerInput.Null;
                         paintScript.createWalkThroughDoorAt(currentRoom, Direction.East);
-                        walkSomewhere();
                         walkingDirection = Direction.East;
+                        walkSomewhere();
                         tutorialMovement = true;
                     }
 
