@@ -222,11 +222,23 @@ public class LabyrinthTests
     public void RunningOutOfTimeFailsAndLeavesNoScoreNorContinue()
     {
         StartGame();
-        string output = Play.Do("wait 1800", "wait 25");
+        string output = Play.Do("wait 1790");
+        // the settings opened during the fail voice: the game leaves once they close
+        while (!output.Contains("plays fail")) output += Play.Do("wait 0.1");
+        output += Play.Do("call PauseManager TogglePause", "wait 2", "call PauseManager TogglePause", "wait 25");
         InOrder(output, "NumberReader plays fail", "loads scene MainMenu");
         Assert.DoesNotContain("congrats_", output);
         Assert.Equal(0, SaveLoadManager.LoadScore(SaveLoadManager.Games.LABYRINTH).gameScores[0]);
         Assert.False(SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.LABYRINTH]);
+    }
+
+    [Fact]
+    public void ContinueKeepsTheTimeAlreadyPlayedWithinTheLimit()
+    {
+        StartGame();
+        Play.Do("wait 1000", "key Escape", "wait 1");
+        Play.Restart("Labyrinth", "CONTINUE");
+        Assert.Contains("NumberReader plays fail", Play.Do("wait 850"));
     }
 
     [Fact]

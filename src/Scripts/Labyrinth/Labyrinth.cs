@@ -600,6 +600,10 @@ public class Labyrinth : IGame, IRepeater, ISkipper
         {
             ScreenManager.Back();
         }
+        else
+        {
+            Invoke("DelayedLoadMain", 0);
+        }
     }
 
     void createTutorialLabyrinth()
@@ -1081,6 +1085,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
     {
         level = SaveLoadManager._instance.Labyrinth_level;
         totalTimer = SaveLoadManager._instance.Labyrinth_totalTime;
+        gameTimer = totalTimer;
         loadLabyrinth();
     }
 
