@@ -104,6 +104,22 @@ public class ArcheryTests
     }
 
     [Fact]
+    public void SettingsOpenedAsARoundOrTheGameEndsHoldWhatFollowsUntilTheyClose()
+    {
+        Begin();
+        Shoot(0);
+        Shoot(0);
+        Shoot(0, 0, 3);
+        Assert.DoesNotContain("Round shows", Play.Do("key S", "wait 30"));
+        Assert.Contains("Round shows \"2\"", Play.Do("call PauseManager TogglePause", "wait 8"));
+        Shoot(300);
+        Shoot(300);
+        Shoot(300, 0, 3);
+        Assert.DoesNotContain("loads scene", Play.Do("key S", "wait 30"));
+        Assert.Contains("loads scene MainMenu", Play.Do("call PauseManager TogglePause", "wait 1"));
+    }
+
+    [Fact]
     public void LettingGoTooEarlyCancelsTheDraw()
     {
         Begin();

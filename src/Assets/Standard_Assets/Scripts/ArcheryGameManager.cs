@@ -912,8 +912,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 					reader.startReading();
 					ClearSave();
 					yield return new WaitForSeconds(reader.getTime());
-					if (PauseManager._instance.isPaused) {
-						yield break;
+					while (PauseManager._instance.isPaused) {
+						yield return null;
 					}
 					back();
 				}
@@ -927,6 +927,9 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 					shotsLeft = 3;
 					currentScore = 0;
 					yield return new WaitForSeconds(reader.getTime());
+					while (PauseManager._instance.isPaused) {
+						yield return null;
+					}
 					StartRound();
 				}
 			}
@@ -945,8 +948,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 				ClearSave();
 				VisibleBonusManager.ResetBonus(SaveLoadManager.Games.ARCHERY);
 				yield return new WaitForSeconds(reader.getTime());
-				if (PauseManager._instance.isPaused) {
-					yield break;
+				while (PauseManager._instance.isPaused) {
+					yield return null;
 				}
 				back();
 			}
@@ -1018,8 +1021,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 					reader.startReading();
 					ClearSave();
 					yield return new WaitForSeconds(reader.getTime());
-					if (PauseManager._instance.isPaused) {
-						yield break;
+					while (PauseManager._instance.isPaused) {
+						yield return null;
 					}
 					back();
 				}
@@ -1031,8 +1034,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 					reader.startReading();
 					round++;
 					yield return new WaitForSeconds(reader.getTime());
-					if (PauseManager._instance.isPaused) {
-						yield break;
+					while (PauseManager._instance.isPaused) {
+						yield return null;
 					}
 					StartRound();
 				}
@@ -1052,8 +1055,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 				ClearSave();
 				VisibleBonusManager.ResetBonus(SaveLoadManager.Games.ARCHERY);
 				yield return new WaitForSeconds(reader.getTime());
-				if (PauseManager._instance.isPaused) {
-					yield break;
+				while (PauseManager._instance.isPaused) {
+					yield return null;
 				}
 				back();
 			}
