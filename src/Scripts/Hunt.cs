@@ -115,6 +115,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
     private bool hasContinue = false;
 
     private bool disableAim = false;
+    private bool isShooting = false;
 
     private int currentScore = 0;
     private int shotsLeft = 3;
@@ -209,9 +210,11 @@ public class Hunt : IGame, IRepeater, ISkipper {
             case GameState.Tutorial3:
                 break;
             case GameState.Gameplay:
+                if (!isShooting)
+                {
                     StopAllCoroutines();
                     StartCoroutine("resumeLevel");
-                
+                }
                 break;
             case GameState.HighScore:
                 repeatHighScore();
@@ -464,7 +467,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
                 }
 
 
-                if (currentInput == HuntPlayerInput.SwipeDown && bowState == BowState.Released)
+                if (currentInput == HuntPlayerInput.SwipeDown && bowState == BowState.Released && !disableAim && !isShooting)
                 {
                     StartCoroutine("pullBow");
                 }
@@ -987,6 +990,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
 
     IEnumerator hit()
     {
+        isShooting = true;
         if (PauseManager._instance.isPaused)
         {
             yield return new WaitForEndOfFrame();
@@ -1082,6 +1086,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
             #endregion
         }
         SaveGame();
+        isShooting = false;
     }
 
     private float getSfxQueueTime()

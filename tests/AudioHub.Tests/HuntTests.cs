@@ -80,6 +80,28 @@ public class HuntTests
     }
 
     [Fact]
+    public void NoBowIsDrawnWhileAHitIsTakenOrTheNextAnimalAnnounced()
+    {
+        Play.Start("Hunt");
+        Play.Do("wait 5", "down Space", "wait 1.1");
+        Play.Do(Near());
+        string said = Play.Do("up Space", "wait 0.1", "down Space", "wait 1.1", "up Space", "wait 3.5", "down Space", "wait 1.1", "up Space", "wait 4");
+        Assert.DoesNotContain("PULL_", said);
+        Assert.DoesNotContain("arrowFly", said);
+        InOrder(said, "GOOD_SHOT_", "A_BEAR");
+    }
+
+    [Fact]
+    public void ARepeatWhileAHitIsTakenStillBringsTheNextAnimal()
+    {
+        Play.Start("Hunt");
+        Play.Do("wait 5", "down Space", "wait 1.1");
+        Play.Do(Near());
+        string said = Play.Do("up Space", "wait 2.5", "call SettingsRepeatInstruction RepeatInstruction", "wait 8");
+        InOrder(said, "GOOD_SHOT_", "A_BEAR");
+    }
+
+    [Fact]
     public void TenAnimalsEndTheHuntWithANewHighScoreThatHighScoreReads()
     {
         Play.Start("Hunt");
