@@ -479,7 +479,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
                         StartCoroutine("hit");
                     }
                 }
-                if ((currentInput == HuntPlayerInput.Released && bowState == BowState.Pulling) || currentInput == HuntPlayerInput.CrossedBorder)
+                if ((currentInput == HuntPlayerInput.Released && bowState == BowState.Pulling) || (currentInput == HuntPlayerInput.CrossedBorder && bowState != BowState.Released))
                 {
                     bowState = BowState.Released;
                     StopCoroutine("pullBow");

@@ -198,6 +198,18 @@ public class HuntTests
     }
 
     [Fact]
+    public void OnTouchATapOnACornerWithTheBowDownCancelsNothing()
+    {
+        Play.Start("Hunt");
+        SettingsManager.settings.isPC = false;
+        Play.Do("wait 5", "down Space", "wait 1.1");
+        Play.Do(Near());
+        string said = Play.Do("up Space", "wait 2.2", "mouse 10 10", "down Mouse0", "up Mouse0", "wait 6");
+        Assert.DoesNotContain("error", said);
+        InOrder(said, "killSounds0", "GOOD_SHOT_", "A_BEAR");
+    }
+
+    [Fact]
     public void ThreeMissesEndTheHunt()
     {
         Play.Start("Hunt");
