@@ -969,7 +969,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
 
         if (bowState == BowState.Pulling && gameState == GameState.Welcome)
         {
-            bowState = BowState.Aiming;
+            bowState = BowState.Released;
             sfxSource.clip = skipSound;
             sfxSource.Play();
             skipToNext();
