@@ -739,6 +739,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
         SaveLoadManager._instance.hunt_level = currentLevel;
         SaveLoadManager._instance.hunt_totalTime = totalTime;
         SaveLoadManager._instance.hunt_ShotsLeft = shotsLeft;
+        SaveLoadManager._instance.hunt_currentScore = currentScore;
         SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.HUNT] = true;
         SaveLoadManager.SaveGame(SaveLoadManager.Games.HUNT, highScore);
     }
@@ -748,11 +749,13 @@ public class Hunt : IGame, IRepeater, ISkipper {
         currentLevel = SaveLoadManager._instance.hunt_level;
         totalTime = SaveLoadManager._instance.hunt_totalTime;
         shotsLeft = SaveLoadManager._instance.hunt_ShotsLeft;
+        currentScore = SaveLoadManager._instance.hunt_currentScore;
     }
 
     private void ClearSave()
     {
         SaveLoadManager._instance.hunt_ShotsLeft = 3;
+        SaveLoadManager._instance.hunt_currentScore = 0;
         SaveLoadManager._instance.hunt_level = 1;
         SaveLoadManager._instance.hunt_totalTime = 0f;
         SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.HUNT] = false;

@@ -149,10 +149,12 @@ public class HuntTests
         Play.Do("wait 5");
         Shoot();
         Shoot(6, 6);
+        int score = Score;
         Play.Do("key Escape", "wait 1");
 
         Play.Restart("Hunt", "CONTINUE");
         Play.Do("wait 4");
+        Assert.Equal(score, Score);
         string said = Play.Output;
         InOrder(said, "SHOTS_LEFT_2", "A_BEAR");
         Assert.DoesNotContain("WELCOME", said);

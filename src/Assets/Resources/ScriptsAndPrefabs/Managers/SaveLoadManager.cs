@@ -52,6 +52,7 @@ public class SaveLoadManager : MonoBehaviour
     public int archery_currentScore;
 
     public int hunt_ShotsLeft;
+    public int hunt_currentScore;
 
     private System.Xml.XmlWriterSettings xmlWriterSettings = new System.Xml.XmlWriterSettings()
         {
@@ -230,6 +231,7 @@ public class SaveLoadManager : MonoBehaviour
             writer.WriteElementString("archery_currentScore", string.Empty + archery_currentScore);
 
             writer.WriteElementString("hunt_ShotsLeft", string.Empty + hunt_ShotsLeft);
+            writer.WriteElementString("hunt_currentScore", string.Empty + hunt_currentScore);
 
             writer.WriteEndElement();
 
@@ -396,6 +398,10 @@ public class SaveLoadManager : MonoBehaviour
                     if (reader.ReadToFollowing("hunt_ShotsLeft"))
                     {
                         hunt_ShotsLeft = reader.ReadElementContentAsInt();
+                    }
+                    if (reader.ReadToFollowing("hunt_currentScore"))
+                    {
+                        hunt_currentScore = reader.ReadElementContentAsInt();
                     }
                 }
 
