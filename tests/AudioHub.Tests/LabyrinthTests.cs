@@ -224,7 +224,7 @@ public class LabyrinthTests
         StartGame();
         string output = Play.Do("wait 1790");
         // the settings opened during the fail voice: the game leaves once they close
-        while (!output.Contains("plays fail")) output += Play.Do("wait 0.1");
+        for (int i = 0; i < 300 && !output.Contains("plays fail"); i++) output += Play.Do("wait 0.1");
         output += Play.Do("call PauseManager TogglePause", "wait 2", "call PauseManager TogglePause", "wait 25");
         InOrder(output, "NumberReader plays fail", "loads scene MainMenu");
         Assert.DoesNotContain("congrats_", output);
