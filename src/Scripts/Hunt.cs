@@ -158,7 +158,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
         LoadHighScore();
         ApplySettings();
         target.Disable();
-        skippable = SaveLoadManager._instance.skippable[2];
+        skippable = SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.HUNT];
         switch (SettingsManager.settings.state)
         {
             case SettingsManager.GameState.CONTINUE:

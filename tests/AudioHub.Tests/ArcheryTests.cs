@@ -210,7 +210,7 @@ public class ArcheryTests
         Assert.Equal(passed, said.Contains("Round shows \"2\""));
         Assert.Equal(!passed, Spoken(said).Contains("Archery_Game_Over"));
         Assert.Equal(!passed, said.Contains("loads scene MainMenu"));
-        Assert.Equal(passed, SaveLoadManager._instance.hasContinue[1]);
+        Assert.Equal(passed, SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.ARCHERY]);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class BlocksTests
         int[] at = steps.Select(s => Play.Output.IndexOf(s)).ToArray();
         Assert.True(at.All(i => i >= 0) && at.SequenceEqual(at.OrderBy(i => i)), Play.Output);
         Assert.DoesNotContain("skipSound", tutorial);
-        Assert.True(SaveLoadManager._instance.skippable[7]);
+        Assert.True(SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.BLOCKS]);
 
         Play.Restart("Blocks");
         string welcome = Play.Do("wait 3");

@@ -195,12 +195,12 @@ public class HubTests
         Begin();
         VisibleBonusManager.ResetBonus(SaveLoadManager.Games.SLOT_MACHINE);
         Play.Do("key V", "wait 1");
-        Assert.True(VisibleBonusManager.VisibleBonusFlag[0]);
+        Assert.True(VisibleBonusManager.VisibleBonusFlag[(int)SaveLoadManager.Games.SLOT_MACHINE]);
         Play.Do("key V", "wait 1");
-        Assert.False(VisibleBonusManager.VisibleBonusFlag[0]);
+        Assert.False(VisibleBonusManager.VisibleBonusFlag[(int)SaveLoadManager.Games.SLOT_MACHINE]);
         VisibleBonusManager.ResetBonus(SaveLoadManager.Games.SLOT_MACHINE);
         Play.Do("key Escape", "wait 1", "key V", "wait 1", "key V");
-        Assert.True(VisibleBonusManager.VisibleBonusFlag[0]);
+        Assert.True(VisibleBonusManager.VisibleBonusFlag[(int)SaveLoadManager.Games.SLOT_MACHINE]);
     }
 
     [Fact]

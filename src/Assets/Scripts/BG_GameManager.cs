@@ -171,7 +171,7 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
         {
             case SettingsManager.GameState.NEW_GAME:
                 isWelcome = true;
-                if (SaveLoadManager._instance.skippable[7])
+                if (SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.BLOCKS])
                     PlayWelcome();
                 else
                     TutorialOne();
@@ -240,9 +240,9 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
 
     public void StartGame()
     {
-        if (!SaveLoadManager._instance.skippable[7])
+        if (!SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.BLOCKS])
         {
-            SaveLoadManager._instance.skippable[7] = true;
+            SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.BLOCKS] = true;
             SaveLoadManager.SaveGame(SaveLoadManager.Games.BLOCKS, highScore);
         }
 
@@ -1426,7 +1426,7 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
         }
 
         if (SettingsManager.settings.state == SettingsManager.GameState.NEW_GAME
-            && !SaveLoadManager._instance.skippable[7])
+            && !SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.BLOCKS])
             return;
 
         //if game is in tutorial mode, check if skip requested

@@ -189,7 +189,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			case SettingsManager.GameState.NEW_GAME:
 			{
 				ClearSave();
-				skippable = SaveLoadManager._instance.skippable[0];
+				skippable = SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.SLOT_MACHINE];
 				if(skippable)
 				{
 					startWelcome();
@@ -197,7 +197,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 				else
 				{
 					StartTutorial();
-					SaveLoadManager._instance.skippable[0] = true;
+					SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.SLOT_MACHINE] = true;
 				}
 				break;
 			}
@@ -370,7 +370,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 
 	public void SaveGame()
 	{
-		SaveLoadManager._instance.hasContinue[0] = hasContinue;
+		SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.SLOT_MACHINE] = hasContinue;
 		SaveLoadManager._instance.slotMoney = money;
 		SaveLoadManager.SaveGame(SaveLoadManager.Games.SLOT_MACHINE, highScore);
 	}
@@ -452,7 +452,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			reader.addToQueue(voiceManager.coins);
 		}
 		reader.startReading();
-		SaveLoadManager._instance.skippable[0] = true;
+		SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.SLOT_MACHINE] = true;
 		for(int i = 0; i < gameElements.Length; i++)
 		{
 			gameElements[i].SetActive(true);
@@ -1134,7 +1134,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			case Game.TutorialWinningsTable:
 			{
 				StopCoroutine("tutorialWinningsTable");
-				if(SaveLoadManager._instance.hasContinue[0])
+				if(SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.SLOT_MACHINE])
 				{
 					SettingsManager.settings.state = SettingsManager.GameState.NEW_GAME_FROM_TUTORIAL;
 					ScreenManager.BackFromTutorial();
@@ -1329,7 +1329,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			}
 		}
 
-		if(SettingsManager.settings.state == SettingsManager.GameState.NEW_GAME && !SaveLoadManager._instance.skippable[0])
+		if(SettingsManager.settings.state == SettingsManager.GameState.NEW_GAME && !SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.SLOT_MACHINE])
 		{
 			return;
 		}

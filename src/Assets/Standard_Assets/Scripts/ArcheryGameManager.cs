@@ -327,7 +327,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 				isWelcome = true;
 				activateGameElement();
 				ClearSave();
-				if (SaveLoadManager._instance.skippable[1]) {
+				if (SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.ARCHERY]) {
 					startWelcome();
 				}
 				else {
@@ -351,7 +351,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 			if (SettingsManager.settings.state != SettingsManager.GameState.HIGH_SCORE) {
 				visibleBonus = false;
 				if (SettingsManager.settings.state != SettingsManager.GameState.TUTORIAL) {
-					VisibleBonusManager.VisibleBonusFlag[1] = false;
+					VisibleBonusManager.VisibleBonusFlag[(int)SaveLoadManager.Games.ARCHERY] = false;
 				}
 			}
 		}
@@ -412,8 +412,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 	
 	private void finishIntro () {
 		LoadData();
-		SaveLoadManager._instance.skippable[1] = true;
-		if (SaveLoadManager._instance.hasContinue[1]) {
+		SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.ARCHERY] = true;
+		if (SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.ARCHERY]) {
 			SettingsManager.settings.state = SettingsManager.GameState.NEW_GAME_FROM_TUTORIAL;
 			ScreenManager.BackFromTutorial();
 		}
@@ -469,8 +469,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 			previousShots[i].SetActive(false);
 		}
 		hasContinue = true;
-		if (!SaveLoadManager._instance.skippable[1]) {
-			SaveLoadManager._instance.skippable[1] = true;
+		if (!SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.ARCHERY]) {
+			SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.ARCHERY] = true;
 		}
 		currentScore = 0;
 		shotsLeft = 3;
@@ -589,7 +589,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 	
 	//save game when you get to game start, after a round is completed, and when you have new high score.
 	public void SaveGame () {
-		SaveLoadManager._instance.hasContinue[1] = hasContinue;
+		SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.ARCHERY] = hasContinue;
 		SaveLoadManager._instance.archery_currentScore = currentScore;
 		SaveLoadManager._instance.archery_ShotsLeft = shotsLeft;
 		SaveLoadManager._instance.Archery_level = round;
@@ -600,7 +600,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 	//clear saved data when completing and game
 	public void ClearSave () {
 		hasContinue = false;
-		SaveLoadManager._instance.hasContinue[1] = hasContinue;
+		SaveLoadManager._instance.hasContinue[(int)SaveLoadManager.Games.ARCHERY] = hasContinue;
 		SaveLoadManager._instance.Archery_level = 0;
 		SaveLoadManager._instance.Archery_totalScore = 0;
 		SaveLoadManager._instance.archery_currentScore = 0;
@@ -708,7 +708,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 		playRandomPullSound();
 		pullStartTime = Time.time;
 		yield return new WaitForSeconds(sfxSource.clip.length);
-		if (state == GameState.WelcomeIntro && bowState == BowState.Pulling && SaveLoadManager._instance.skippable[1]) {
+		if (state == GameState.WelcomeIntro && bowState == BowState.Pulling && SaveLoadManager._instance.skippable[(int)SaveLoadManager.Games.ARCHERY]) {
 			bowState = BowState.Aiming;
 			chatter.FadeOut();
 			CancelInvoke("StartRound");
@@ -885,7 +885,7 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 			reader.startReading();
 			state = GameState.RoundWaitForPull;
 		}
-		if (visibleBonus && VisibleBonusManager.VisibleBonusFlag[1]) {
+		if (visibleBonus && VisibleBonusManager.VisibleBonusFlag[(int)SaveLoadManager.Games.ARCHERY]) {
 			scoreEarned *= 2;
 		}
 		totalScore += scoreEarned;

@@ -5,10 +5,10 @@ public class SaveLoadManager : MonoBehaviour
 {
     public static SaveLoadManager _instance;
     public string saveFileName = "AudioHubScores.xml";
-    public bool[] hasContinue = new bool[8];
-    public bool[] skippable = new bool[8];
-    HighScore[] scores = new HighScore[8];
-    public bool[] visibleBonusFlag = new bool[8];
+    public bool[] hasContinue = new bool[(int)Games.MAX_COUNT];
+    public bool[] skippable = new bool[(int)Games.MAX_COUNT];
+    HighScore[] scores = new HighScore[(int)Games.MAX_COUNT];
+    public bool[] visibleBonusFlag = new bool[(int)Games.MAX_COUNT];
     static System.Collections.Generic.Dictionary<string, int> dd;
 
     //SLOT MACHINE VARIABLES
@@ -99,7 +99,7 @@ public class SaveLoadManager : MonoBehaviour
         string separator = ",";
         string fieldSeparator = ":";
         int counter = 0;
-        for (counter = 0; counter < 8; ++counter)
+        for (counter = 0; counter < (int)Games.MAX_COUNT; ++counter)
         {
             string gameTitle = string.Empty + (Games)counter;
             if (gameTitle.Contains("_"))

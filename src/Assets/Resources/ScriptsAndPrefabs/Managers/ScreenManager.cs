@@ -7,7 +7,7 @@ public class ScreenManager : MonoBehaviour
     private static ScreenManager _instance;
     public string mainMenu = "MainMenu";
     //the scene of each game, indexed by SaveLoadManager.Games
-    public string[] games = new string[8];
+    public string[] games = new string[(int)SaveLoadManager.Games.MAX_COUNT];
     public string currentScreen;
     public bool inGame;
 
