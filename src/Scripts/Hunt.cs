@@ -246,7 +246,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
             case GameState.Welcome:
                 GlobalOverlay.DisableInfo();
                 reader.stopReading();
-                reader.addToQueue(gameAudioClips[50]);
+                reader.addToQueue(gameAudioClips[(int)SOUNDS.WELCOME]);
                 reader.addPause(0.5f);
                 reader.startReading();
                 StartCoroutine("changeState");
@@ -257,11 +257,11 @@ public class Hunt : IGame, IRepeater, ISkipper {
                 reader.stopReading();
                 if (SettingsManager.settings.isPC)
                 {
-                    reader.addToQueue(gameAudioClips[47]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INSTRUCTION_DRAW_PC]);
                 }
                 else
                 {
-                    reader.addToQueue(gameAudioClips[0]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INSTRUCTION_1]);
                 }
                 reader.addPause(0.5f);
                 
@@ -273,11 +273,11 @@ public class Hunt : IGame, IRepeater, ISkipper {
                 reader.stopReading();
                 if (SettingsManager.settings.isPC)
                 {
-                    reader.addToQueue(gameAudioClips[48]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INSTRUCTION_TARGET_PC]);
                 }
                 else
                 {
-                    reader.addToQueue(gameAudioClips[1]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INSTRUCTION_2]);
                 }
                 reader.addPause(0.5f);
                 
@@ -289,11 +289,11 @@ public class Hunt : IGame, IRepeater, ISkipper {
                 reader.stopReading();
                 if (SettingsManager.settings.isPC)
                 {
-                    reader.addToQueue(gameAudioClips[49]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INSTRUCTION_SHOOT_PC]);
                 }
                 else
                 {
-                    reader.addToQueue(gameAudioClips[2]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INSTRUCTION_3]);
                 }
                 reader.addPause(0.5f);
                 reader.startReading();
@@ -459,9 +459,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
                     float distance = (targetPosition - currentPosition).magnitude;
                     distance = distance > 10f ? 10f : distance;
                     distance = distance < 0.1f ? 0.1f : distance;
-                    float newTick = distance / 10f;
-
-                    tickPauseTime = newTick;
+                    tickPauseTime = distance / 10f;
                     newScheduleTick = tickedTime + tickPauseTime;
                     scheduledTick = newScheduleTick;
                 }
@@ -553,7 +551,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
         {
             if (shotsLeft <= 0)
             {
-                reader.addToQueue(gameAudioClips[39]);
+                reader.addToQueue(gameAudioClips[(int)SOUNDS.GAME_OVER]);
                 TransitionToState(GameState.Ending);
                 reader.startReading();
                 yield break;
@@ -568,12 +566,12 @@ public class Hunt : IGame, IRepeater, ISkipper {
                         reader.addToQueue(gameAudioClips[7 + currentLevel]);
                         break;
                     case 2:
-                        reader.addToQueue(gameAudioClips[37]);
+                        reader.addToQueue(gameAudioClips[(int)SOUNDS.SHOTS_LEFT_2]);
                         reader.addPause(0.25f);
                         reader.addToQueue(gameAudioClips[7 + currentLevel]);
                         break;
                     case 1:
-                        reader.addToQueue(gameAudioClips[38]);
+                        reader.addToQueue(gameAudioClips[(int)SOUNDS.SHOTS_LEFT_1]);
                         reader.addPause(0.25f);
                         reader.addToQueue(gameAudioClips[7 + currentLevel]);
                         break;
@@ -634,7 +632,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
 
         if (currentLevel < 10)
         {
-            int randomNextPhrase = Random.Range(0+6, 2+6);
+            int randomNextPhrase = Random.Range((int)SOUNDS.NEXT_A, (int)SOUNDS.NEXT_B + 1);
             
             if (!isFirstRound)
             {
@@ -642,7 +640,7 @@ public class Hunt : IGame, IRepeater, ISkipper {
             }
 
             reader.addToQueue(gameAudioClips[randomNextPhrase]);
-            reader.addToQueue(gameAudioClips[8 + currentLevel]);
+            reader.addToQueue(gameAudioClips[(int)SOUNDS.A_DEER + currentLevel]);
             reader.addToQueue(trumpetClip);
 
             reader.startReading();

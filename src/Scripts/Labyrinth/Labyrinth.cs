@@ -124,15 +124,15 @@ public class Labyrinth : IGame, IRepeater, ISkipper
         {
             StopCoroutine("changeState");
             reader.stopReading();
-            reader.addToQueue(gameAudioClips[41]);
+            reader.addToQueue(gameAudioClips[(int)SOUNDS.WELCOME]);
             if (welcomeRoutine != null)
                 StopCoroutine(welcomeRoutine);
             welcomeRoutine = StartCoroutine(vibrate(21));
             reader.addPause(1);
-            reader.addToQueue(gameAudioClips[1]);
-            reader.addPause(gameAudioClips[42].length);
-            float guideStartTime = gameAudioClips[41].length + gameAudioClips[1].length + 1;
-            fadingGuide.Play(guideStartTime, gameAudioClips[42].length, 0.5f);
+            reader.addToQueue(gameAudioClips[(int)SOUNDS.FOLLOW_THIS_SOUND]);
+            reader.addPause(gameAudioClips[(int)SOUNDS.GUIDE].length);
+            float guideStartTime = gameAudioClips[(int)SOUNDS.WELCOME].length + gameAudioClips[(int)SOUNDS.FOLLOW_THIS_SOUND].length + 1;
+            fadingGuide.Play(guideStartTime, gameAudioClips[(int)SOUNDS.GUIDE].length, 0.5f);
             StartCoroutine("changeState");
             reader.startReading();
         }
@@ -148,13 +148,13 @@ public class Labyrinth : IGame, IRepeater, ISkipper
             reader.stopReading();
             if (isPC)
             {
-                reader.addToQueue(gameAudioClips[40]);
+                reader.addToQueue(gameAudioClips[(int)SOUNDS.INTRO_2B_PC]);
             }
             else
             {
-                reader.addToQueue(gameAudioClips[3]);
+                reader.addToQueue(gameAudioClips[(int)SOUNDS.INTRO_2B]);
             }
-            reader.addToQueue(gameAudioClips[4]);
+            reader.addToQueue(gameAudioClips[(int)SOUNDS.GOOD_LUCK]);
             reader.startReading();
             StartCoroutine("changeState");
         }
@@ -174,8 +174,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
             reader.stopReading();
             reader.addToQueue(doors[(level - 1)]);
             doorRoutine = StartCoroutine(vibrate(0.2f));
-            AudioClip tempClip = gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6 + 1)];
-            reader.addToQueue(tempClip);
+            reader.addToQueue(gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6 + 1)]);
             reader.addPause(1.5f);
             reader.addToQueue(gameAudioClips[(int)SOUNDS.FINISH_1]);
             reader.readFloat(totalTimer);
@@ -201,8 +200,8 @@ public class Labyrinth : IGame, IRepeater, ISkipper
     // Use this for initialization
     void Start()
     {
-        eggRoomSource = gameObject.AddComponent<AudioSource>() as AudioSource;
-        laughAudio = gameObject.AddComponent<AudioSource>() as AudioSource;
+        eggRoomSource = gameObject.AddComponent<AudioSource>();
+        laughAudio = gameObject.AddComponent<AudioSource>();
         eggRoomSource.loop = true;
 
         AudioManager.WipeQueue(SOURCE_QUEUE.MENU);
@@ -273,15 +272,15 @@ public class Labyrinth : IGame, IRepeater, ISkipper
             case GameState.Tutorial1:
                 GlobalOverlay.DisableInfo();
                 reader.stopReading();
-                reader.addToQueue(gameAudioClips[41]);
+                reader.addToQueue(gameAudioClips[(int)SOUNDS.WELCOME]);
 
                 welcomeRoutine = StartCoroutine(vibrate(21));
 
                 reader.addPause(1);
-                reader.addToQueue(gameAudioClips[1]);
-                reader.addPause(gameAudioClips[42].length);
-                float guideStartTime = gameAudioClips[41].length + gameAudioClips[1].length + 1;
-                fadingGuide.Play(guideStartTime, gameAudioClips[42].length, 0.5f);
+                reader.addToQueue(gameAudioClips[(int)SOUNDS.FOLLOW_THIS_SOUND]);
+                reader.addPause(gameAudioClips[(int)SOUNDS.GUIDE].length);
+                float guideStartTime = gameAudioClips[(int)SOUNDS.WELCOME].length + gameAudioClips[(int)SOUNDS.FOLLOW_THIS_SOUND].length + 1;
+                fadingGuide.Play(guideStartTime, gameAudioClips[(int)SOUNDS.GUIDE].length, 0.5f);
 
                 reader.startReading();
 
@@ -296,11 +295,11 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 reader.addPause(1);
                 if (isPC)
                 {
-                    reader.addToQueue(gameAudioClips[39]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INTRO_2A_PC]);
                 }
                 else
                 {
-                    reader.addToQueue(gameAudioClips[2]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INTRO_2A]);
                 }
                 reader.startReading();
                 break;
@@ -308,11 +307,11 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 reader.stopReading();
                 if (isPC)
                 {
-                    reader.addToQueue(gameAudioClips[40]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INTRO_2B_PC]);
                 }
                 else
                 {
-                    reader.addToQueue(gameAudioClips[3]);
+                    reader.addToQueue(gameAudioClips[(int)SOUNDS.INTRO_2B]);
                 }
                 reader.addPause(0.5f);
                 reader.startReading();
@@ -352,8 +351,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
                 reader.stopReading();
                 reader.addToQueue(doors[(level - 1)]);
                 doorRoutine = StartCoroutine(vibrate(0.2f));
-                AudioClip tempClip = gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6 + 1)];
-                reader.addToQueue(tempClip);
+                reader.addToQueue(gameAudioClips[UnityEngine.Random.Range((int)SOUNDS.CONGRATS_1, (int)SOUNDS.CONGRATS_6 + 1)]);
                 reader.addPause(1.5f);
                 reader.addToQueue(gameAudioClips[(int)SOUNDS.FINISH_1]);
                 reader.readFloat(totalTimer);
@@ -424,7 +422,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
         GlobalOverlay.DisableInfo();
         introStartTime = 0;
         reader.stopReading();
-        reader.addToQueue(gameAudioClips[41]);
+        reader.addToQueue(gameAudioClips[(int)SOUNDS.WELCOME]);
         welcomeRoutine = StartCoroutine(vibrate(21));
         reader.startReading();
         reader.addPause(0.5f);
@@ -533,9 +531,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
 
     private void UpdateVolumeBasedOnDistance()
     {
-        float clipVol = currentRoom.MusicVolumeInRoom;
-
-        musicVolume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX) * clipVol;//room music
+        musicVolume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX) * currentRoom.MusicVolumeInRoom;//room music
 
         musicSource.volume = musicVolume;
         //pan
@@ -988,7 +984,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
 
         for (int i = 0; i < 4; i++)
         {
-            AudioClip clip = footSteps[(int)UnityEngine.Random.Range(0, footSteps.Length)];
+            AudioClip clip = footSteps[UnityEngine.Random.Range(0, footSteps.Length)];
             walkQueue.Enqueue(clip);
 
             reader.addPause(clip.length);
@@ -1232,7 +1228,7 @@ public class Labyrinth : IGame, IRepeater, ISkipper
     #region Read inStruction
     public void ImportAudioFile()
     {
-        gameAudioClips = new AudioClip[43];
+        gameAudioClips = new AudioClip[(int)SOUNDS.MAX_COUNT];
         gameXml = new XmlDocument();
         TextAsset xmlContent = Resources.Load("Data/" + XML) as TextAsset;
         gameXml.LoadXml(xmlContent.text);
