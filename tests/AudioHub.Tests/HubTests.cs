@@ -112,7 +112,7 @@ public class HubTests
         {
             AudioSource[] queues = Find<AudioManager>("AudioManager").GetComponents<AudioSource>();
             return new[] { Find<AudioSource>("InfoCorner").volume, Find<AudioSource>("GlobalOverlay").volume, Find<AudioSource>("BorderSource").volume,
-                Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume, queues[0].volume, queues[1].volume };
+                Find<AudioSource>("NumberReader").volume, Find<AudioSource>("AmbienceManager").volume, queues[(int)SOURCE_QUEUE.VOICE].volume, queues[(int)SOURCE_QUEUE.SFX].volume };
         }
         Assert.Equal(new[] { 0.3f, 0.4f, 0.4f, 0.3f, 0.2f, 0.3f, 0.4f }, Volumes());
         Play.Restart("SlotMachine", "CONTINUE");
@@ -267,13 +267,13 @@ public class HubTests
         Begin();
         AudioSource[] queues = Find<AudioManager>("AudioManager").GetComponents<AudioSource>();
         Play.Do(Calls("AudioManager", "EnqueueAudioClip VOICE one False", "EnqueueAudioClip VOICE two False", "SetQueuePitch VOICE 0.5", "SetQueuePan VOICE 1"));
-        Assert.Equal(new[] { 0.5f, 1f }, new[] { queues[0].pitch, queues[0].panStereo });
+        Assert.Equal(new[] { 0.5f, 1f }, new[] { queues[(int)SOURCE_QUEUE.VOICE].pitch, queues[(int)SOURCE_QUEUE.VOICE].panStereo });
         Assert.True(AudioManager.QueueIsPlaying(SOURCE_QUEUE.VOICE));
         Assert.Contains("AudioManager plays two", Play.Do("call AudioManager StopPlaying VOICE"));
         Play.Do(Calls("AudioManager", "EnqueueAudioClip VOICE three False", "WipeQueue VOICE"));
         Assert.False(AudioManager.QueueIsPlaying(SOURCE_QUEUE.VOICE));
         Assert.DoesNotContain("three", Play.Do("wait 2"));
         Play.Do("call AudioManager UpdateVolume MENU 5");
-        Assert.Equal(0.5f, queues[2].volume);
+        Assert.Equal(0.5f, queues[(int)SOURCE_QUEUE.MENU].volume);
     }
 }

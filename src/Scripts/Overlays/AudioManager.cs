@@ -128,15 +128,14 @@ public class AudioManager : MonoBehaviour
 
     public static void UpdateVolume()
     {
-        _Instance.audioSources[0].volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.VOICE);
-        _Instance.audioSources[1].volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
+        _Instance.audioSources[(int)SOURCE_QUEUE.VOICE].volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.VOICE);
+        _Instance.audioSources[(int)SOURCE_QUEUE.SFX].volume = SettingsManager.settings.getVolume(SettingsManager.VolumeType.SFX);
     }
     public static void UpdateVolume(SOURCE_QUEUE audioType, int newVolume)
     {
         if ((int) audioType < _Instance.audioSources.Length) 
         {
-            float converted = ((float) newVolume * 0.1f);
-            _Instance.audioSources[(int)audioType].volume = converted;
+            _Instance.audioSources[(int)audioType].volume = newVolume * 0.1f;
         }
     }
 }

@@ -151,22 +151,22 @@ public class GlobalOverlay : MonoBehaviour
 
 		if ((Input.GetKeyDown(KeyCode.Escape)|| Input.GetKeyDown(KeyCode.Backspace)) && backButton.activeSelf)
 		{
-			OnDoubleClick(0);
+			OnDoubleClick((int)OverlayNum.Return);
 			return;
 		}
 
 		if (Input.GetKeyDown (KeyCode.S) && settingsButton.activeSelf) {
-			OnDoubleClick (3);
+			OnDoubleClick ((int)OverlayNum.Settings);
 			return;
 		}
 
 		if (Input.GetKeyDown (KeyCode.V)) {
-			OnDoubleClick (2);
+			OnDoubleClick ((int)OverlayNum.Vis);
 			return;
 		}
 
 		if (Input.GetKeyDown (KeyCode.I)) {
-			OnDoubleClick (1);
+			OnDoubleClick ((int)OverlayNum.Info);
 			return;
 		}
 	}
@@ -338,15 +338,15 @@ public class GlobalOverlay : MonoBehaviour
 		}
 
 		if (SettingsManager.settings.visible) {
-			sources[2].clip = visualAids_On;
-			overlayImages[2].sprite = visualAidsOn;
+			sources[(int)OverlayNum.Vis].clip = visualAids_On;
+			overlayImages[(int)OverlayNum.Vis].sprite = visualAidsOn;
 			BlackScreen.SetActive(false);
 		} else {
-			sources[2].clip = visualAids_Off;
-			overlayImages[2].sprite = visualAidsOff;
+			sources[(int)OverlayNum.Vis].clip = visualAids_Off;
+			overlayImages[(int)OverlayNum.Vis].sprite = visualAidsOff;
 			BlackScreen.SetActive(true);
 		}
-		sources[2].Play ();
+		sources[(int)OverlayNum.Vis].Play ();
 
 		audioSource.clip = overlay_click_vis;
 		audioSource.panStereo = 0;
@@ -431,14 +431,14 @@ public class GlobalOverlay : MonoBehaviour
 
 	public static void EnableInfo()
 	{
-		_Instance.buttons[1].SetActive (true);
+		_Instance.buttons[(int)OverlayNum.Info].SetActive (true);
 		_Instance.isInfoEnabled = true;
 		_Instance.infoPulse.SetActive(true);
 	}
 
 	public static void DisableInfo()
 	{
-		_Instance.buttons[1].SetActive (false);
+		_Instance.buttons[(int)OverlayNum.Info].SetActive (false);
 		_Instance.isInfoEnabled = false;
 		_Instance.infoPulse.SetActive (false);
 	}
@@ -448,10 +448,10 @@ public class GlobalOverlay : MonoBehaviour
 		if(SettingsManager.settings.visible)
 		{
 			BlackScreen.SetActive(false);
-			buttons[2].GetComponent<Image>().sprite = visualAidsOn;
+			buttons[(int)OverlayNum.Vis].GetComponent<Image>().sprite = visualAidsOn;
 		}else{
 			BlackScreen.SetActive(true);
-			buttons[2].GetComponent<Image>().sprite = visualAidsOff;
+			buttons[(int)OverlayNum.Vis].GetComponent<Image>().sprite = visualAidsOff;
 		}
 	}
 
