@@ -39,7 +39,6 @@ public static class HuntScene
     // clips named and ordered as Hunt's own list of them
     static AudioClip[] Named(string list)
     {
-        Type names = typeof(Hunt).GetNestedType(list, BindingFlags.NonPublic);
-        return Enum.GetNames(names).Where(name => name != "MAX_COUNT").Select(name => Scenes.Clip(name)).ToArray();
+        return Enum.GetNames(typeof(Hunt).GetNestedType(list, BindingFlags.NonPublic)).Where(name => name != "MAX_COUNT").Select(name => Scenes.Clip(name)).ToArray();
     }
 }

@@ -1101,16 +1101,16 @@ public class Hunt : IGame, IRepeater, ISkipper {
 
         time += sfxSource.clip.length;
         time -= sfxSource.time;
-        foreach (var i in sfxQueue)
+        foreach (var item in sfxQueue)
         {
-            if (i is AudioClip)
+            if (item is AudioClip)
             {
-                AudioClip temp = (AudioClip)i;
-                time += temp.length;
+                AudioClip clip = (AudioClip)item;
+                time += clip.length;
             }
-            else if (i is float)
+            else if (item is float)
             {
-                time += (float)i;
+                time += (float)item;
             }
         }
         return time;

@@ -820,14 +820,14 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
                         {
                             hasChangedBlocks = true;
 
-                            int loop = i - columnHeight;
-                            for (int j = columnHeight; j < lines.Length - loop; j++)
+                            int fallDistance = i - columnHeight;
+                            for (int j = columnHeight; j < lines.Length - fallDistance; j++)
                             {
                                 if (lines[j].blocks[columnIndex].getType() == BG_Blocks.blockType.Empty)
                                 {
-                                    lines[j].blocks[columnIndex].setType(lines[j + loop].blocks[columnIndex].getType());
+                                    lines[j].blocks[columnIndex].setType(lines[j + fallDistance].blocks[columnIndex].getType());
                                     checkStack.Push(lines[j].blocks[columnIndex]);
-                                    lines[j + loop].blocks[columnIndex].setType(BG_Blocks.blockType.Empty);
+                                    lines[j + fallDistance].blocks[columnIndex].setType(BG_Blocks.blockType.Empty);
                                 }
                             }
                             isColumnFilled[columnIndex] = true;
@@ -894,9 +894,8 @@ public class BG_GameManager : MonoBehaviour,IRepeater,ISkipper {
     Vector3 getAudioPosition(int col, int height)
     {
         float x = Mathf.Lerp(worldScreenWidth * -0.5f, worldScreenWidth * 0.5f, (float)col / 3f);
-        float z = Mathf.Lerp(-1f, 1f, (float)height / (float)(lines.Length - 1));
-        Vector3 posit = new Vector3(x, z, -9f);
-        return posit;
+        float y = Mathf.Lerp(-1f, 1f, (float)height / (float)(lines.Length - 1));
+        return new Vector3(x, y, -9f);
     }
 
     void setStereo()

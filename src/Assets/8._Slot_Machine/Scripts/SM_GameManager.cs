@@ -243,9 +243,9 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 
 	public void ClearHighScore()
 	{
-		long[] newArray = new long[1];
-		float[] otherArray = new float[1];
-		highScore = new HighScore(newArray, otherArray);
+		long[] gameScores = new long[1];
+		float[] timers = new float[1];
+		highScore = new HighScore(gameScores, timers);
 		SaveGame();
 	}
 
@@ -358,9 +358,9 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 		highScore = SaveLoadManager.LoadScore(SaveLoadManager.Games.SLOT_MACHINE);
 		if(highScore == null)
 		{
-			long[] newArray = new long[1];
-			float[] otherArray = new float[1];
-			highScore = new HighScore(newArray, otherArray);
+			long[] gameScores = new long[1];
+			float[] timers = new float[1];
+			highScore = new HighScore(gameScores, timers);
 		}
 		updateHighScoreText();
 
@@ -803,7 +803,7 @@ public class SM_GameManager : MonoBehaviour, IRepeater, ISkipper
 			checkMileStone();
 			reader.startReading();
 
-			GameObject winning = Instantiate(m_WinningsDisplayPrefab, transform.position, Quaternion.identity) as GameObject;
+			GameObject winning = Instantiate(m_WinningsDisplayPrefab, transform.position, Quaternion.identity);
 			winning.GetComponent<RectTransform>().SetParent(m_Holder, false);
 			winning.GetComponent<SM_WinningsDisplay>().Initialize(bet * winMultiplier);
 		}

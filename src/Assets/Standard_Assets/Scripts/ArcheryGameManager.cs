@@ -192,8 +192,8 @@ public class ArcheryGameManager : MonoBehaviour, IRepeater, ISkipper
 			time -= sfxSource.time;
 			foreach (var item in sfxQueue) {
 				if (item is AudioClip) {
-					AudioClip temp = (AudioClip)item;
-					time += temp.length;
+					AudioClip clip = (AudioClip)item;
+					time += clip.length;
 				}
 				else if (item is float) {
 					time += (float)item;
